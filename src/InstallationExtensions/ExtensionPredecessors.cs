@@ -1,0 +1,198 @@
+using System.Collections.Generic;
+using System.Xml;
+using System.Xml.Serialization;
+using System.IO;
+using System.CodeDom.Compiler;
+
+namespace torneTec.SessionManager.InstallationExtensions
+{
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.8.4084.0")]
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public class ExtensionPredecessors {
+
+        public ExtensionPredecessors()
+        {
+            Predecessor = new List<Predecessor>();
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("Predecessor")]
+        public List<Predecessor> Predecessor { get; set; }
+
+        private static XmlSerializer _serializer;
+
+        private static XmlSerializer SerializerXML
+        {
+            get
+            {
+                if (_serializer == null)
+                    _serializer = new XmlSerializerFactory().CreateSerializer(typeof(ExtensionPredecessors));
+
+                return _serializer;
+            }
+        }
+
+        [XmlIgnore]
+        public bool PredecessorSpecified
+        {
+            get { return Predecessor != null; }
+        }
+
+        /// <summary>
+        /// Serialize object of type ExtensionPredecessors into a string.
+        /// </summary>
+        public virtual string Serialize()
+        {
+            StreamReader streamReader = null;
+            MemoryStream memoryStream = null;
+            try
+            {
+                memoryStream = new MemoryStream();
+                XmlWriterSettings ws = new XmlWriterSettings {Indent = true, IndentChars = ("  ")};
+                XmlWriter xw = XmlWriter.Create(memoryStream, ws);
+                SerializerXML.Serialize(xw, this);
+                memoryStream.Seek(0, System.IO.SeekOrigin.Begin);
+                streamReader = new StreamReader(memoryStream);
+                return streamReader.ReadToEnd();
+            }
+            finally
+            {
+                if (streamReader != null)
+                    streamReader.Dispose();
+                if (memoryStream != null)
+                    memoryStream.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Deserializes an object of type ExtensionPredecessors from xml (no schema validation).
+        /// </summary>
+        /// <param name="input">ExtensionPredecessors as xml string</param>
+        /// <param name="obj">object of type ExtensionPredecessors</param>
+        /// <param name="exception">if exception occurs, the caught exception</param>
+        /// <returns>true if successed</returns>
+        public static bool Deserialize(string input, out ExtensionPredecessors obj, out System.Exception exception)
+        {
+            exception = null;
+            obj = null;
+            try
+            {
+                obj = Deserialize(input);
+                return true;
+            }
+            catch (System.Exception ex)
+            {
+                exception = ex;
+                return false;
+            }
+        }
+
+        public static bool Deserialize(string input, out ExtensionPredecessors obj)
+        {
+            System.Exception exception = null;
+            return Deserialize(input, out obj, out exception);
+        }
+
+        public static ExtensionPredecessors Deserialize(string input)
+        {
+            using (StringReader reader = new StringReader(input))
+            {
+                return ((ExtensionPredecessors)(SerializerXML.Deserialize(XmlReader.Create(reader))));
+            }
+        }
+
+        public static ExtensionPredecessors Deserialize(System.IO.Stream s)
+        {
+            return ((ExtensionPredecessors)(SerializerXML.Deserialize(s)));
+        }
+
+        public virtual bool SaveToFileWithoutSchemaValidation(string fileName, out System.Exception exception)
+        {
+            exception = null;
+            try
+            {
+                SaveToFileWithoutSchemaValidation(fileName);
+                return true;
+            }
+            catch (System.Exception e)
+            {
+                exception = e;
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Save XML file representing the object of type ExtensionPredecessors
+        /// </summary>
+        /// <param name="fileName">Name of the XML file to be saved</param>
+        public virtual void SaveToFileWithoutSchemaValidation(string fileName)
+        {
+            StreamWriter writer = null;
+            try
+            {
+                string result = Serialize();
+                var file = new FileInfo(fileName);
+                writer = file.CreateText();
+                writer.WriteLine(result);
+                writer.Close();
+            }
+            finally
+            {
+                if (writer != null)
+                    writer.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Create object of type ExtensionPredecessors from XML file.
+        /// </summary>
+        /// <param name="fileName">Path and name of the XML file</param>
+        /// <param name="obj">Object of type ExtensionPredecessors</param>
+        /// <param name="exception">if exception occurs, the caught exception</param>
+        /// <returns>true if successed</returns>
+        public static bool LoadFromFileWithoutSchemaValidation(string fileName, out ExtensionPredecessors obj, out System.Exception exception)
+        {
+            exception = null;
+            obj = null;
+            try
+            {
+                obj = LoadFromFileWithoutSchemaValidation(fileName);
+                return true;
+            }
+            catch (System.Exception e)
+            {
+                exception = e;
+                return false;
+            }
+        }
+
+        public static bool LoadFromFileWithoutSchemaValidation(string fileName, out ExtensionPredecessors obj)
+        {
+            System.Exception exception = null;
+            return LoadFromFileWithoutSchemaValidation(fileName, out obj, out exception);
+        }
+
+        public static ExtensionPredecessors LoadFromFileWithoutSchemaValidation(string fileName)
+        {
+            FileStream fs = null;
+            StreamReader reader = null;
+            try
+            {
+                fs = new FileStream(fileName, FileMode.Open, FileAccess.Read);
+                reader = new StreamReader(fs);
+                string input = reader.ReadToEnd();
+                reader.Close();
+                fs.Close();
+                return Deserialize(input);
+            }
+            finally
+            {
+                if (fs != null)
+                    fs.Dispose();
+                if (reader != null)
+                    reader.Dispose();
+            }
+        }
+    }
+}
