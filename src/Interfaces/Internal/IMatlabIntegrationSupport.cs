@@ -1,0 +1,7 @@
+namespace torneTec.SessionManager.Interfaces.Internal
+{
+    public interface IMatlabIntegrationSupport
+    {
+        string GetProductConfigPath(string matlabRootPath);
+    }
+}

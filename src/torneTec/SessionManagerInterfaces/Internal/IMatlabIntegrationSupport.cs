@@ -1,0 +1,7 @@
+namespace torneTec.SessionManagerInterfaces.Internal
+{
+    public interface IMatlabIntegrationSupport
+    {
+        string GetProductConfigPath(string matlabRootPath);
+    }
+}
