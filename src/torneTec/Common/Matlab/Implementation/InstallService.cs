@@ -3,6 +3,7 @@ namespace torneTec.Common.Matlab.Implementation
     using System;
     using System.Collections.Generic;
     using System.IO;
+    using System.Linq;
     using System.Security.AccessControl;
     using System.Security.Principal;
     using System.Text.RegularExpressions;
@@ -957,7 +958,7 @@ namespace torneTec.Common.Matlab.Implementation
                 var matlabLocalQuery = ip.CreateMatlabQuery();
                 // Paths are compared without case, and the path must match a listed installation
                 // exactly, for example a trailing backslash makes it a different path.
-                string[] matlabInstallations = matlabLocalQuery.GetLocalMatlabInstallations(MatlabPlatformFilter.MatlabX86 | MatlabPlatformFilter.MatlabX64);
+                string[] matlabInstallations = matlabLocalQuery.GetLocalMatlabInstallations(MatlabPlatformFilter.MatlabX86 | MatlabPlatformFilter.MatlabX64).ToArray();
                 for (int j = 0; j < matlabInstallations.Length; j++)
                 {
                     string iPathMatlab = (string)matlabInstallations.GetValue(j);

@@ -760,7 +760,7 @@ namespace torneTec.Common.Matlab.Implementation
             var currentInstallationSetKind = GetInstallationSetKind(installationSetRoot);
 
             // Remove same kind of installation set, because they will not get integrated
-            if (!currentInstallationSetKind.SupportsNonExclusiveMatlabIntegrations())
+            if (!InstallationSetKindInfo.SupportsNonExclusiveMatlabIntegrations(currentInstallationSetKind))
             {
                 foreach (var currentInstSetRoot in installationSets)
                 {
