@@ -1,4 +1,4 @@
-using torneTec.SessionManager.LegacyHelper.NetStandard;
+using torneTec.SessionManager.Services;
 using torneTec.SessionManager.Logging;
 using System;
 using System.IO;
@@ -148,7 +148,7 @@ namespace torneTec.SessionManager.ContentProvider
                             xml = sr.ReadToEnd();
                         }
 
-                        Services.XMLValidator xmlValidator = new Services.XMLValidator(xml, xmlSchema);
+                        XMLValidator xmlValidator = new XMLValidator(xml, xmlSchema);
                         if (xmlValidator.HasErrors)
                         {
                             retVal = false;
