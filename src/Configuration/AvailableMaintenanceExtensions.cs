@@ -122,7 +122,7 @@ namespace torneTec.SessionManager.Configuration
                             // 1st LEVEL Restriction
                             if (newExtension.Restriction.InstallationsSpecified)
                             {
-                                foreach (InstallationRestriction restriction in newExtension.Restriction.Installations
+                                foreach (InstallationExtensions.InstallationRestriction restriction in newExtension.Restriction.Installations
                                     .Installation)
                                 {
                                     bool bIsRequired = restriction.Restriction == Restriction.Required;

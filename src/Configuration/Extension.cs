@@ -93,7 +93,7 @@ namespace torneTec.SessionManager.Configuration
                 Predecessors = new ExtensionPredecessors();
                 foreach (var predecessor in wrappedItem.Predecessors.Predecessor)
                 {
-                    Predecessors.Predecessor.Add(new Predecessor(predecessor));
+                    Predecessors.Predecessor.Add(predecessor);
                 }
             }
 
@@ -113,7 +113,7 @@ namespace torneTec.SessionManager.Configuration
                     Restriction.Installations = new ExtensionRestrictionInstallations();
                     foreach (var installation in wrappedItem.Restriction.Installations.Installation)
                     {
-                        Restriction.Installations.Installation.Add(new InstallationRestriction(installation));
+                        Restriction.Installations.Installation.Add(installation);
                     }
                 }
                 if (wrappedItem.Restriction.MaintenanceExtensionsSpecified)
