@@ -16,6 +16,7 @@ namespace torneTec.SessionManager
 
 		private string xmlContent { get; set; }
 		private string schema { get; set; }
+		private string[] includedSchemas { get; set; }
 
 		/// <summary>
 		/// Constructor.
@@ -23,10 +24,12 @@ namespace torneTec.SessionManager
 		/// </summary>
 		/// <param name="xml">The XML.</param>
 		/// <param name="schema">The schema.</param>
-		public XMLValidator(string xml, string schema)
+		/// <param name="includedSchemas">The schemas the schema includes or imports.</param>
+		public XMLValidator(string xml, string schema, params string[] includedSchemas)
 		{
 			this.xmlContent = xml;
 			this.schema = schema;
+			this.includedSchemas = includedSchemas;
 			// Validation runs in the constructor, so results are ready as soon as the object
 			// exists.
 			this.Validate();
@@ -53,6 +56,8 @@ namespace torneTec.SessionManager
 					settings.ValidationEventHandler += ValidationEventHandler;
 					// A null target namespace takes the namespace declared by the schema itself.
 					settings.Schemas.Add(null, schemaReader);
+					foreach (string includedSchema in this.includedSchemas)
+						settings.Schemas.Add(null, XmlReader.Create(new StringReader(includedSchema)));
 
 					var foo = new StringReader(this.xmlContent);
 					XmlReader reader = XmlReader.Create(foo, settings);
