@@ -231,7 +231,7 @@ namespace torneTec.SessionManager
       {
         foreach (var appExtension in installationSet.AppExtensions)
         {
-          if (IsEqual(extensionName, appExtension.UniqueName) && appExtension.Version < extensionVersion)
+          if (IsEqual(extensionName, appExtension.UniqueName) && appExtension.Version > extensionVersion)
           {
             yield return appExtension;
           }
@@ -245,7 +245,7 @@ namespace torneTec.SessionManager
       {
         foreach (var appExtension in installationSet.AppExtensions)
         {
-          if (IsEqual(extensionName, appExtension.UniqueName) && appExtension.Version <= extensionVersion)
+          if (IsEqual(extensionName, appExtension.UniqueName) && appExtension.Version >= extensionVersion)
           {
             yield return appExtension;
           }

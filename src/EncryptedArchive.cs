@@ -46,7 +46,7 @@ namespace torneTec.SessionManager
 		
 		string SessionManagerInterfaces.IEncryptedArchive.SourcePath => SourcePath;
 		string SessionManagerInterfaces.IEncryptedArchive.TargetFolderPath => TargetFolderPath;
-		SessionManagerInterfaces.Enums.EncryptedArchiveState SessionManagerInterfaces.IEncryptedArchive.State => State;
+		SessionManagerInterfaces.Enums.EncryptedArchiveState SessionManagerInterfaces.IEncryptedArchive.State => (SessionManagerInterfaces.Enums.EncryptedArchiveState)State;
 
 		#endregion
 	}

@@ -2075,7 +2075,7 @@ namespace torneTec.SessionManager
         {
             get
             {
-                return this.Type;
+                return (torneTec.SessionManagerInterfaces.Enums.InstallationSetKind)this.Type;
             }
         }
 
@@ -2107,7 +2107,7 @@ namespace torneTec.SessionManager
         {
             get
             {
-                return this.MlPlatformSupport;
+                return (torneTec.SessionManagerInterfaces.Enums.MlPlatformSupport)this.MlPlatformSupport;
             }
         }
 
@@ -2334,7 +2334,7 @@ namespace torneTec.SessionManager
         {
             get
             {
-                return this.PlatformType;
+                return (torneTec.SessionManagerInterfaces.Enums.PlatformType)this.PlatformType;
             }
         }
 

@@ -37,7 +37,7 @@ namespace torneTec.SessionManager
       #region IExtension members
 
       string Interfaces.IExtension.Date => Date;
-      string Interfaces.IExtension.Version => Date;
+      string Interfaces.IExtension.Version => Version;
       string Interfaces.IExtension.IssueId => IssueId;
       ExtensionKind Interfaces.IExtension.Kind => Kind;
       string Interfaces.IExtension.User => User;
@@ -47,9 +47,9 @@ namespace torneTec.SessionManager
       #region IExtension members
 
       string IExtension.Date => Date;
-      string IExtension.Version => Date;
+      string IExtension.Version => Version;
       string IExtension.IssueId => IssueId;
-      SessionManagerInterfaces.Enums.ExtensionKind IExtension.Kind => Kind;
+      SessionManagerInterfaces.Enums.ExtensionKind IExtension.Kind => (SessionManagerInterfaces.Enums.ExtensionKind)Kind;
       /// <summary>
       /// Licenses is always null here rather than an empty sequence, so callers of the newer
       /// interface must check for null before enumerating.

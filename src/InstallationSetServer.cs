@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Reflection;
-using torneTec.SessionManager.ComInternal;
 using torneTec.SessionManager.Interfaces;
 using torneTec.SessionManager.Interfaces.Internal;
 using torneTec.SessionManager.Interfaces.Services;
 using torneTec.SessionManager.Services;
 using torneTec.SessionManager.LegacyHelper.NetStandard;
 using torneTec.SessionManager.Misc;
+using torneTec.SessionManager.ContentProvider;
 
 namespace torneTec.SessionManager
 {

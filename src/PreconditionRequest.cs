@@ -104,7 +104,7 @@ namespace torneTec.SessionManager
             // held. The sender is null because the event is static.
             if ((writeAccessPossible) && (GainedWriteAccess != null))
             {
-                GainedWriteAccess(null, EventArgs.Empty);
+                GainedWriteAccess(null, System.EventArgs.Empty);
             }
 
             return writeAccessPossible;

@@ -179,6 +179,11 @@ namespace torneTec.SessionManager
             get { return this.encryptedArchives; }
         }
 
+        internal IProductStartupInfo CanStart
+        {
+            get { return ((IProduct)this).CanStart; }
+        }
+
         #endregion
 
         #region IProduct Members

@@ -135,7 +135,7 @@ namespace torneTec.SessionManager
 
         SessionManagerInterfaces.Enums.ExtensionKind SessionManagerInterfaces.IExtension.Kind
         {
-            get { return this.Kind; }
+            get { return (SessionManagerInterfaces.Enums.ExtensionKind)this.Kind; }
         }
 
         IEnumerable<SessionManagerInterfaces.ILicense> SessionManagerInterfaces.IExtension.Licenses

@@ -12,7 +12,7 @@ namespace torneTec.SessionManager
   {
     internal static void WriteErrorLogEntry(string entry)
     {
-      Logger.Instance.LogError(entry);
+      Logging.Logger.Instance.LogError(entry);
     }
 
     /// <summary>
@@ -21,44 +21,44 @@ namespace torneTec.SessionManager
     /// </summary>
     internal static void WriteErrorLogEntry(Type callerType, string entry, [CallerMemberName] string caller = "")
     {
-      Logger.Instance.LogError(callerType.FullName + "." + caller + ": " + entry);
+      Logging.Logger.Instance.LogError(callerType.FullName + "." + caller + ": " + entry);
     }
 
     internal static void WriteInfoLogEntry(string entry)
     {
-      Logger.Instance.LogInfo(entry);
+      Logging.Logger.Instance.LogInfo(entry);
     }
 
     internal static void WriteInfoLogEntry(Type callerType, string entry, [CallerMemberName] string caller = "")
     {
-      Logger.Instance.LogInfo(callerType.FullName + "." + caller + ": " + entry);
+      Logging.Logger.Instance.LogInfo(callerType.FullName + "." + caller + ": " + entry);
     }
 
-    internal static void WriteExceptionLogEntry(bool error, string entry, Exception ex)
+    internal static void WriteExceptionLogEntry(bool isErrorLogEntry, string message, Exception ex)
     {
-      Logger.Instance.LogException(error, entry, ex);
+      Logging.Logger.Instance.LogException(isErrorLogEntry, message, ex);
     }
 
     /// <summary>
     /// The entry is prefixed with the type and member where the exception was caught. The error
     /// flag is passed through unchanged to the logger.
     /// </summary>
-    internal static void WriteExceptionLogEntry(Type callerType, bool error, Exception ex, [CallerMemberName] string caller = "")
+    internal static void WriteExceptionLogEntry(Type callerType, bool isErrorLogEntry, Exception ex, [CallerMemberName] string caller = "")
     {
-      Logger.Instance.LogException(error, "An exception occurred at " + callerType.FullName + "." + caller + ".", ex);
+      Logging.Logger.Instance.LogException(isErrorLogEntry, "An exception occurred at " + callerType.FullName + "." + caller + ".", ex);
     }
 
     /// <summary>
     /// Same prefix as the overload without text, followed by the caller's own text after ". ".
     /// </summary>
-    internal static void WriteExceptionLogEntry(Type callerType, bool error, string entry, Exception ex, [CallerMemberName] string caller = "")
+    internal static void WriteExceptionLogEntry(Type callerType, bool isErrorLogEntry, string entry, Exception ex, [CallerMemberName] string caller = "")
     {
-      Logger.Instance.LogException(error, "An exception occurred at " + callerType.FullName + "." + caller + ". " + entry, ex);
+      Logging.Logger.Instance.LogException(isErrorLogEntry, "An exception occurred at " + callerType.FullName + "." + caller + ". " + entry, ex);
     }
 
     internal static void OpenLogFile()
     {
-      Logger.Instance.ShowLogFile();
+      Logging.Logger.Instance.ShowLogFile();
     }
   }
 }

@@ -10,7 +10,7 @@ namespace torneTec.SessionManager
 		/// <param name="element"></param>
 		/// <param name="attributeName"></param>
 		/// <returns></returns>
-		internal static string OptionalAttribute(this XElement element, string attributeName)
+		internal static string OptionalAttribute(XElement element, string attributeName)
 		{
 			// A missing attribute yields an empty string, never null, so callers cannot tell
 			// absent from present but empty.
@@ -30,7 +30,7 @@ namespace torneTec.SessionManager
 		/// <param name="attributeName"></param>
 		/// <param name="defaultValue"></param>
 		/// <returns></returns>
-		internal static int OptionalIntAttribute(this XElement element, string attributeName, int defaultValue)
+		internal static int OptionalIntAttribute(XElement element, string attributeName, int defaultValue)
 		{
 			int intAttribute = defaultValue;
 			XAttribute foundAttribute = element.Attribute(attributeName);

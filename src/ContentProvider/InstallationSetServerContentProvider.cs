@@ -8,7 +8,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
+using System.Security.Cryptography.Xml;
 using System.Threading.Tasks;
+using System.Xml;
 using System.Xml.Linq;
 using ILogging = torneTec.SessionManager.Interfaces.ILogging;
 
@@ -464,6 +467,50 @@ namespace torneTec.SessionManager.ContentProvider
         {
             torneTec.SessionManager.LegacyHelper.NetStandard.InstallationSetServerContentProvider.ReadInstallationSetsFromRegistry(
                 installationInstancesRootNode, installationRootKeyName, installationSetRootDirectory, installations, logger);
+        }
+
+        public static SessionManagerInterfaces.Services.IEnvironmentInfo GetEnvironmentInfo()
+        {
+            return new EnvironmentInfo();
+        }
+
+        public static SessionManagerInterfaces.Services.IEnvironmentAccess32 GetEnvironmentAccess32()
+        {
+            return new EnvironmentAccess32();
+        }
+
+        public static SessionManagerInterfaces.Services.IEnvironmentAccess64 GetEnvironmentAccess64()
+        {
+            return new EnvironmentAccess64();
+        }
+
+        /// <summary>
+        /// Checks the enveloped signature of an XML file against an RSA public key given in XML
+        /// form. A file without signature, or any failure, gives false.
+        /// </summary>
+        public static bool VerifyXml(string fullPathToXmlFile, string publicKeyXml)
+        {
+            try
+            {
+                var rsa = RSA.Create();
+                rsa.FromXmlString(publicKeyXml);
+                var doc = new XmlDocument { PreserveWhitespace = false, XmlResolver = null };
+                doc.Load(fullPathToXmlFile);
+                XmlNodeList signatures = doc.GetElementsByTagName("Signature");
+                if (signatures.Count == 0)
+                {
+                    return false;
+                }
+
+                var signedXml = new SignedXml(doc);
+                signedXml.LoadXml((XmlElement)signatures[0]);
+                return signedXml.CheckSignature(rsa);
+            }
+            catch (Exception ex)
+            {
+                SessionManagerLogging.WriteExceptionLogEntry(typeof(LegacyHelperAccess), true, ex, nameof(VerifyXml));
+                return false;
+            }
         }
     }
 }

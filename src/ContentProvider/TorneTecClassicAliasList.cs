@@ -4,6 +4,10 @@ using System.Text.RegularExpressions;
 
 namespace torneTec.SessionManager.ContentProvider
 {
+  /// <summary>
+  /// Handles the loading and searching of the alias ini list
+  /// The ini list contains a replace list to replace the 'official' IDs by older IDs.
+  /// </summary>
   internal static class TorneTecClassicAliasList
   {
 

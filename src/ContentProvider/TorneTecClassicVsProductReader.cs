@@ -4,6 +4,10 @@ namespace torneTec.SessionManager.ContentProvider
 {
   // This class reads one section of a product description, i.e. the product
   // definitions for one product.
+  /// <summary>
+  /// Reads the data of a classic torneTec installation registered within torneTec Release.
+  /// Identified by 'Vs_*' section types e.g. "Vs_Common", "Vs_Rti", etc.
+  /// </summary>
   internal class TorneTecClassicVsProductReader
   {
     /// <summary>
@@ -49,6 +53,13 @@ namespace torneTec.SessionManager.ContentProvider
           }
         }
       }
+    }
+
+    private string ExtractValue(string productInfoPart)
+    {
+      // Assumes the form key = "value": skips '=', a space and the opening quote, and drops
+      // the closing quote.
+      return productInfoPart.Substring(productInfoPart.IndexOf('=') + 3, productInfoPart.Length - productInfoPart.IndexOf('=') - 4);
     }
 
     internal string Name { get; private set; }

@@ -27,7 +27,7 @@ namespace torneTec.SessionManager.Legacy
         {
             get
             {
-                return this.WrappedItem.Category;
+                return (SupportCategory)this.WrappedItem.Category;
             }
         }
 

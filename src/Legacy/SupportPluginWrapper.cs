@@ -74,7 +74,7 @@ namespace torneTec.SessionManager.Legacy
                 {
                     foreach (var item in this.WrappedItem.ExcludedCategories)
                     {
-                        result.Add(item);
+                        result.Add((SupportCategory)item);
                     }
                 }
 

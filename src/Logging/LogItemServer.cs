@@ -87,7 +87,7 @@ namespace torneTec.SessionManager.Logging
         /// <value>
         /// The installation manager directory info.
         /// </value>
-        private static DirectoryInfo InstallationManagerLogFileFolder
+        internal static DirectoryInfo InstallationManagerLogFileFolder
         {
             get
             {

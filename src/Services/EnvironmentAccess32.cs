@@ -7,7 +7,7 @@ namespace torneTec.SessionManager.Services
     /// <summary>
     /// A class for accessing running environment as a 32-bit process.
     /// </summary>
-    internal class EnvironmentAccess32 : EnvironmentInfo, IEnvironmentAccess32
+    internal class EnvironmentAccess32 : EnvironmentInfo, IEnvironmentAccess32, Interfaces.Services.IEnvironmentAccess32
     {
         #region IEnvironmentAccess32 Members
 
@@ -36,6 +36,35 @@ namespace torneTec.SessionManager.Services
         }
 
         Microsoft.Win32.RegistryKey IEnvironmentAccess32.OpenRegistryKey(Microsoft.Win32.RegistryHive baseKey, string subKey)
+        {
+            return OpenRegistryKey(baseKey, subKey);
+        }
+
+        string Interfaces.Services.IEnvironmentAccess32.CommonProgramFiles
+        {
+            get
+            {
+                return CommonProgramFiles;
+            }
+        }
+
+        string Interfaces.Services.IEnvironmentAccess32.ProgramFiles
+        {
+            get
+            {
+                return ProgramFiles;
+            }
+        }
+
+        string Interfaces.Services.IEnvironmentAccess32.System
+        {
+            get
+            {
+                return System;
+            }
+        }
+
+        Microsoft.Win32.RegistryKey Interfaces.Services.IEnvironmentAccess32.OpenRegistryKey(Microsoft.Win32.RegistryHive baseKey, string subKey)
         {
             return OpenRegistryKey(baseKey, subKey);
         }
@@ -106,7 +135,7 @@ namespace torneTec.SessionManager.Services
     /// <summary>
     /// A class for accessing running environment from a 64-bit process.
     /// </summary>
-    internal class EnvironmentAccess64 : EnvironmentInfo, IEnvironmentAccess64
+    internal class EnvironmentAccess64 : EnvironmentInfo, IEnvironmentAccess64, Interfaces.Services.IEnvironmentAccess64
     {
         #region IEnvironmentAccess64 Members
 
@@ -135,6 +164,35 @@ namespace torneTec.SessionManager.Services
         }
 
         Microsoft.Win32.RegistryKey IEnvironmentAccess64.OpenRegistryKey(Microsoft.Win32.RegistryHive baseKey, string subKey)
+        {
+            return OpenRegistryKey(baseKey, subKey);
+        }
+
+        string Interfaces.Services.IEnvironmentAccess64.CommonProgramFiles
+        {
+            get
+            {
+                return CommonProgramFiles;
+            }
+        }
+
+        string Interfaces.Services.IEnvironmentAccess64.ProgramFiles
+        {
+            get
+            {
+                return ProgramFiles;
+            }
+        }
+
+        string Interfaces.Services.IEnvironmentAccess64.System
+        {
+            get
+            {
+                return System;
+            }
+        }
+
+        Microsoft.Win32.RegistryKey Interfaces.Services.IEnvironmentAccess64.OpenRegistryKey(Microsoft.Win32.RegistryHive baseKey, string subKey)
         {
             return OpenRegistryKey(baseKey, subKey);
         }

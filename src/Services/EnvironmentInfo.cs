@@ -7,7 +7,7 @@ namespace torneTec.SessionManager.Services
     /// <summary>
     /// Provides access to basic environment like path to <code>CommonProgramFiles</code> folder, which is usually <code>C:\Program Files\Common Files</code> on 32-bit OS.
     /// </summary>
-    internal class EnvironmentInfo : IEnvironmentInfo
+    internal class EnvironmentInfo : IEnvironmentInfo, Interfaces.Services.IEnvironmentInfo
     {
         /// <summary>
         /// Gets the <code>CommonApplicationData</code> folder.
@@ -73,6 +73,22 @@ namespace torneTec.SessionManager.Services
         }
 
         bool IEnvironmentInfo.Is64BitProcess
+        {
+            get
+            {
+                return Environment.Is64BitProcess;
+            }
+        }
+
+        bool Interfaces.Services.IEnvironmentInfo.Is64BitOperatingSystem
+        {
+            get
+            {
+                return Environment.Is64BitOperatingSystem;
+            }
+        }
+
+        bool Interfaces.Services.IEnvironmentInfo.Is64BitProcess
         {
             get
             {

@@ -5,6 +5,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
     using torneTec.SessionManagerInterfaces;
     using torneTec.SessionManagerInterfaces.Plugins;
     using IInstallationSet = torneTec.SessionManagerInterfaces.Plugins.IInstallationSet;
+    using IProduct = torneTec.SessionManagerInterfaces.Plugins.IProduct;
 
     /// <summary>
     /// Implementation of the SystemDesk InstallationSet plugin.

@@ -6,6 +6,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
     using Microsoft.Win32;
     using torneTec.SessionManagerInterfaces;
     using torneTec.SessionManagerInterfaces.Plugins;
+    using IProduct = torneTec.SessionManagerInterfaces.Plugins.IProduct;
 
     /// <summary>
     /// Implementation of the SystemDesk Product plugin.

@@ -8,6 +8,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
     using torneTec.SessionManagerInterfaces;
     using torneTec.SessionManagerInterfaces.Plugins;
     using IInstallationSet = torneTec.SessionManagerInterfaces.Plugins.IInstallationSet;
+    using IProduct = torneTec.SessionManagerInterfaces.Plugins.IProduct;
 
     /// <summary>
     /// The class encapsulates basic properties and methods of an RCP & HIL installation set.

@@ -5,6 +5,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
     using System.Xml.Linq;
     using torneTec.SessionManagerInterfaces;
     using torneTec.SessionManagerInterfaces.Plugins;
+    using IProduct = torneTec.SessionManagerInterfaces.Plugins.IProduct;
 
     /// <summary>
     /// Representation of the RCP & HIL products.

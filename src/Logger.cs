@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Text;
+using System.Threading;
+using NLog;
+using NLog.Config;
+using NLog.Targets;
+
+namespace torneTec.SessionManager
+{
+    /// <summary>
+    /// The process-wide log writer behind <see cref="Logging.NLogLogger"/>. Entries go through NLog
+    /// into the log file of this process, in the entry format of <see cref="Logging.LogItemServer"/>;
+    /// a thread can be sent to a custom log file of its own.
+    /// </summary>
+    internal class Logger
+    {
+        private static Logger instance;
+        private readonly NLog.Logger logger;
+        private readonly Dictionary<int, string> customLogFiles = new Dictionary<int, string>();
+
+        private Logger()
+        {
+            string processName = Process.GetCurrentProcess().ProcessName;
+            if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
+            {
+                processName += "_" + Environment.UserName;
+            }
+
+            this.LogFilePath = Path.Combine(Logging.LogItemServer.InstallationManagerLogFileFolder.FullName, "torneTec_InstallationManagerLog_" + processName + ".txt");
+            FileTarget target = new FileTarget("LogFile")
+            {
+                FileName = "${event-properties:item=LogFile}",
+                Encoding = Encoding.UTF8,
+                Layout = "${newline}<LogItem> Type=\"${level}\"\tDate=\"${date:format=yyyy-MM-dd}\"\tTime=\"${date:format=HH\\:mm\\:ss}\"\tProcID=\"${processid}\"\tThreadID=\"${threadid}\"\tMessage=\"${message}\"${onexception:${newline}${exception:format=ToString}${newline}} </LogItem>"
+            };
+            LoggingConfiguration configuration = new LoggingConfiguration();
+            configuration.AddRuleForAllLevels(target);
+            this.logger = new LogFactory { Configuration = configuration }.GetLogger(typeof(Logger).FullName);
+        }
+
+        internal static Logger Instance
+        {
+            get
+            {
+                if (instance == null)
+                {
+                    instance = new Logger();
+                }
+
+                return instance;
+            }
+        }
+
+        internal string LogFilePath { get; set; }
+
+        /// <summary>
+        /// From now on, the entries of the given thread go to the file of that name (".txt" is
+        /// added) in the folder of the log file.
+        /// </summary>
+        internal void LogToCustomFile(int threadId, string customLogFileName)
+        {
+            lock (this.customLogFiles)
+            {
+                this.customLogFiles[threadId] = customLogFileName;
+            }
+        }
+
+        internal void WriteInfoLogEntry(string entry)
+        {
+            this.Write(LogLevel.Info, entry, null);
+        }
+
+        internal void WriteInfoLogEntry(Type callerType, string entry, [CallerMemberName] string caller = "")
+        {
+            this.WriteInfoLogEntry(callerType.FullName + "." + caller + ": " + entry);
+        }
+
+        internal void WriteErrorLogEntry(string entry)
+        {
+            this.Write(LogLevel.Error, entry, null);
+        }
+
+        internal void WriteExceptionLogEntry(bool error, string entry, Exception ex)
+        {
+            this.Write(error ? LogLevel.Error : LogLevel.Info, entry, ex);
+        }
+
+        internal void WriteExceptionLogEntry(Type callerType, bool error, string entry, Exception ex, [CallerMemberName] string caller = "")
+        {
+            this.WriteExceptionLogEntry(error, "An exception occurred at " + callerType.FullName + "." + caller + ". " + entry, ex);
+        }
+
+        private void Write(LogLevel level, string entry, Exception ex)
+        {
+            string logFile = this.LogFilePath;
+            lock (this.customLogFiles)
+            {
+                if (this.customLogFiles.TryGetValue(Thread.CurrentThread.ManagedThreadId, out string customLogFileName))
+                {
+                    logFile = Path.Combine(Path.GetDirectoryName(logFile), customLogFileName + ".txt");
+                }
+            }
+
+            LogEventInfo logEvent = new LogEventInfo(level, this.logger.Name, entry) { Exception = ex };
+            logEvent.Properties["LogFile"] = logFile;
+            this.logger.Log(logEvent);
+        }
+    }
+}
