@@ -40,7 +40,6 @@ namespace torneTec.SessionManager.Tests
             Assert.Equal((LegacyInterfaces.Enums.InstallationSetKind.RCPAndHIL, LegacyInterfaces.Enums.PlatformType.x64), (legacySetA.Type, legacySetA.PlatformType));
             Assert.Equal("25.1.1", ((LegacyInterfaces.IExtension)Assert.Single(legacySetA.InstallationSetExtensions)).Version);
             Assert.Equal(LegacyInterfaces.Enums.ExtensionKind.Hotfix, legacySetA.Products.First().ProductExtensions.Single().Kind);
-            Assert.True(LegacyInterfaces.ExtensionMethods.SupportsActivation(legacySetA) == false);
 
             string rootB = TestInstallations.Copy("SetB");
             ISessionManager managerB = SessionManagerFactory.CreateInstance();

@@ -22,6 +22,18 @@ namespace torneTec.SessionManager.Tests
             return root;
         }
 
+        /// <summary>
+        /// Puts a test plugin assembly (CurrentPlugin or LegacyPlugin) into the installation as
+        /// its SessionManagerPlugin.dll.
+        /// </summary>
+        internal static string AddPlugin(string root, string plugin)
+        {
+            string pluginFolder = Path.Combine(root, "installationset", "sessionmanagerplugins");
+            Directory.CreateDirectory(pluginFolder);
+            File.Copy(Path.Combine(AppContext.BaseDirectory, plugin + ".dll"), Path.Combine(pluginFolder, "SessionManagerPlugin.dll"));
+            return pluginFolder;
+        }
+
         internal static InstallationSetServer CreateServer(params string[] roots)
         {
             InstallationSetServer server = InstallationSetServer.CreateInstance(false);
