@@ -266,21 +266,21 @@ namespace torneTec.SessionManager.Configuration
                                                 bNotRequiredVersionFound = true;
                                             }
                                         }
+                                    }
 
-                                        // ignore extension if the restriction is 'Forbidden' but a conflicting version was found
-                                        // ignore extension if the restriction is 'Required' but no matching version was found
-                                        if ((restriction.Restriction == Restriction.Forbidden && bNotRequiredVersionFound) ||
-                                            (restriction.Restriction == Restriction.Required && !bFound))
-                                        {
-                                            bExtensionHasRestrictions = true;
-                                            ComparisonOperator op = (restriction.ComparisonOperatorSpecified
-                                                ? restriction.ComparisonOperator
-                                                : ComparisonOperator.Equal);
-                                            SessionManagerLogging.WriteInfoLogEntry(GetType(), String.Format(
-                                                "There is a conflict with the following restriction:  MaintenanceExtension is '{0}' for version(s) '{1}' '{2}'. {3}",
-                                                restriction.Restriction, op, wantedVersion, strLog), ".ctor");
-                                            break;
-                                        }
+                                    // ignore extension if the restriction is 'Forbidden' but a conflicting version was found
+                                    // ignore extension if the restriction is 'Required' but no matching version was found
+                                    if ((restriction.Restriction == Restriction.Forbidden && bNotRequiredVersionFound) ||
+                                        (restriction.Restriction == Restriction.Required && !bFound))
+                                    {
+                                        bExtensionHasRestrictions = true;
+                                        ComparisonOperator op = (restriction.ComparisonOperatorSpecified
+                                            ? restriction.ComparisonOperator
+                                            : ComparisonOperator.Equal);
+                                        SessionManagerLogging.WriteInfoLogEntry(GetType(), String.Format(
+                                            "There is a conflict with the following restriction:  MaintenanceExtension is '{0}' for version(s) '{1}' '{2}'. {3}",
+                                            restriction.Restriction, op, wantedVersion, strLog), ".ctor");
+                                        break;
                                     }
                                 }
 
