@@ -1427,9 +1427,9 @@ namespace torneTec.Common.Matlab.Implementation
                         // The version line must start with a space before the number, which is why
                         // the reader keeps the leading space after TrimStart only inside the line,
                         // and Short needs at least "x.y" here, unlike the other toolboxes.
-                        // Example: " 9.3.0.713579 (R2017b) 14-Aug-2017" gives Short "9.3.0"
-                        // because only up to three numeric parts are captured, Display "(R2017b)"
-                        // and Date "14-Aug-2017".
+                        // Example: "% Version 9.3 (R2017b) 24-Jul-2017" gives Short "9.3", Display
+                        // "(R2017b)" and Date "24-Jul-2017". A version of four parts such as
+                        // "9.3.0.713579" does not match: the space must come after three parts at most.
                         var match = Regex.Match(line, @"\ (?<Short>\d+\.\d+(\.\d+)?)\ +((?<Display>\([A-z].*\))\ +)?(?<Date>\d+\-\w+\-\d+)");
                         // A match never has fewer than three groups, so the Success test is what
                         // decides. On failure the short version stays "0.0" and the normal string
