@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Runtime.CompilerServices;
-using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using NLog;
@@ -14,7 +12,8 @@ namespace torneTec.SessionManager
 {
     /// <summary>
     /// The process-wide log writer behind <see cref="Logging.NLogLogger"/>. Entries go through NLog
-    /// into the log file of this process, in the entry format of <see cref="Logging.LogItemServer"/>;
+    /// into the log file of this process, named and placed as <see cref="Logging.LogItemServer"/>
+    /// names its file, in its entry format;
     /// a thread can be sent to a custom log file of its own.
     /// </summary>
     internal class Logger
@@ -22,19 +21,19 @@ namespace torneTec.SessionManager
         private static Logger instance;
         private readonly NLog.Logger logger;
         private readonly Dictionary<int, string> customLogFiles = new Dictionary<int, string>();
+        private Mutex logFileAccess;
 
         private Logger()
         {
-            string processName = Process.GetCurrentProcess().ProcessName;
-            if (RuntimeInformation.IsOSPlatform(OSPlatform.Linux))
-            {
-                processName += "_" + Environment.UserName;
-            }
-
-            this.LogFilePath = Path.Combine(Logging.LogItemServer.InstallationManagerLogFileFolder.FullName, "torneTec_InstallationManagerLog_" + processName + ".txt");
+            // The file is named as LogItemServer names it: the named mutex reserves the name for
+            // this process, so a second process gets the next name.
+            this.LogFilePath = Logging.LogItemServer.DetermineTraceLogPath(ref this.logFileAccess);
             FileTarget target = new FileTarget("LogFile")
             {
                 FileName = "${event-properties:item=LogFile}",
+                // Each entry opens and closes the file, as LogItemServer does, so the file can be
+                // read and copied (SaveAs) while the process runs.
+                KeepFileOpen = false,
                 Encoding = Encoding.UTF8,
                 Layout = "${newline}<LogItem> Type=\"${level}\"\tDate=\"${date:format=yyyy-MM-dd}\"\tTime=\"${date:format=HH\\:mm\\:ss}\"\tProcID=\"${processid}\"\tThreadID=\"${threadid}\"\tMessage=\"${message}\"${onexception:${newline}${exception:format=ToString}${newline}} </LogItem>"
             };

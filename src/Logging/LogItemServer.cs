@@ -53,7 +53,7 @@ namespace torneTec.SessionManager.Logging
         {
             // The path must be determined first, because determining it also acquires the named
             // mutex that reserves the file name for this process.
-            this.logFilePath = this.DetermineTraceLogPath();
+            this.logFilePath = DetermineTraceLogPath(ref this.logFileAccess);
             // The header is appended, not written over, so an existing file of the same name keeps
             // its earlier entries.
             File.AppendAllText(new FileInfo(this.LogFilePath).FullName, GenerateLogFileInfo(), Encoding.UTF8);
@@ -318,8 +318,9 @@ namespace torneTec.SessionManager.Logging
         /// <summary>
         /// Determines the default name of the trace log.
         /// </summary>
+        /// <param name="logFileAccess">Receives the named mutex that reserves the name for this process.</param>
         /// <returns>Name of the trace log or a custom filename</returns>
-        protected string DetermineTraceLogPath()
+        internal static string DetermineTraceLogPath(ref Mutex logFileAccess)
         {
             string path = Path.Combine(InstallationManagerLogFileFolder.FullName, "torneTec_InstallationManagerLog_");
             string processName = string.Empty;
@@ -344,16 +345,16 @@ namespace torneTec.SessionManager.Logging
 
                 // The named mutex reserves a file name across processes. Each running instance
                 // holds one name, and later instances get a numbered suffix.
-                this.logFileAccess = new Mutex(false, processName);
+                logFileAccess = new Mutex(false, processName);
                 // WaitOne(0) does not block. A name held by another process makes the loop try the
                 // next suffix, so the second instance gets "_1" and the third "_2".
-                while (!this.logFileAccess.WaitOne(0))
+                while (!logFileAccess.WaitOne(0))
                 {
                     // get the filepath just for this run
                     // Hint: we add the suffix between mutexname and .txt to place all log files from the same installer after each other
                     // This makes the file easier readable
                     processName = currentProcess.ProcessName + "_" + suffix.ToString();
-                    this.logFileAccess = new Mutex(false, processName);
+                    logFileAccess = new Mutex(false, processName);
                     suffix++;
                 }
             }
