@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using torneTec.SessionManager.Interfaces;
 using torneTec.SessionManager.Interfaces.Exceptions;
 using torneTec.SessionManager.Logging;
@@ -79,11 +80,9 @@ namespace torneTec.SessionManager.Tests
         {
             Assembly library = new WithoutNLog().LoadFromAssemblyPath(typeof(Logging.Logger).Assembly.Location);
             PropertyInfo instance = library.GetType(typeof(Logging.Logger).FullName).GetProperty(nameof(Logging.Logger.Instance));
-            object logger = null;
-            // On a thread of its own, so that it does not share the name the test thread may hold.
-            Thread thread = new Thread(() => logger = instance.GetValue(null));
-            thread.Start();
-            thread.Join();
+            // On a thread of its own (LongRunning), so that it does not share the name the test
+            // thread may hold.
+            object logger = Task.Factory.StartNew(() => instance.GetValue(null), TaskCreationOptions.LongRunning).Result;
 
             Assert.Equal(typeof(LogItemServer).FullName, logger.GetType().FullName);
             string log = File.ReadAllText((string)logger.GetType().GetProperty(nameof(Logging.Logger.LogFilePath)).GetValue(logger));
