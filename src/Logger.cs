@@ -13,8 +13,7 @@ namespace torneTec.SessionManager
     /// <summary>
     /// The process-wide log writer behind <see cref="Logging.NLogLogger"/>. Entries go through NLog
     /// into the log file of this process, named and placed as <see cref="Logging.LogItemServer"/>
-    /// names its file, in its entry format;
-    /// a thread can be sent to a custom log file of its own.
+    /// names its file, in its entry format; a thread can be sent to a custom log file of its own.
     /// </summary>
     internal class Logger
     {
