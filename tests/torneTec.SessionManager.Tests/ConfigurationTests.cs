@@ -36,10 +36,11 @@ namespace torneTec.SessionManager.Tests
         }
 
         [Fact]
-        public void AConfigurationOfHandMadeInstallationsLoadsBackValidWithoutDeviationUntilAProductVersionDiffers()
+        public void AConfigurationOfHandMadeInstallationsWithAnOldLayoutExtensionLoadsBackValidWithoutDeviationUntilAProductVersionDiffers()
         {
             string rootA = TestInstallations.Copy("SetA");
-            string rootB = TestInstallations.Copy("SetB");
+            // SetB's product gets version numbers, so it is written with its old-layout extension (-1 for every number).
+            string rootB = TestInstallations.Copy("SetB", xml => xml.Replace("User=\"olduser\">", "User=\"olduser\" MajorVersion=\"4\" MinorVersion=\"4\" MaintenanceVersion=\"0\" BuildVersion=\"3\">"));
             var current = new InstallationsConfiguration(TestInstallations.CreateServer(rootA, rootB));
             string file = Path.Combine(Path.GetDirectoryName(rootA), "configuration.xml");
             current.SaveToFile(file);
@@ -47,15 +48,21 @@ namespace torneTec.SessionManager.Tests
             InstallationsConfiguration loaded = InstallationsConfiguration.LoadFromFile(file);
             Assert.Equal(new[] { rootA, rootB }, loaded.Configuration.Installations.Select(i => i.RootPath));
             Assert.Equal(new[] { "ControlTool", "ModelCompare" }, loaded.Configuration.Installations[0].Configuration.Products.Select(p => p.UniqueName));
+            MaintenanceExtensionConfigurationInfo oldLayout = Assert.Single(Assert.Single(loaded.Configuration.Installations[1].Configuration.Products).Configuration.MaintenanceExtensions);
+            Assert.Equal((ExtensionKind.Patch, "-1", "-1"), (oldLayout.Kind, oldLayout.MajorVersion, oldLayout.HotfixLevel));
             Assert.Empty(loaded.GetDeviation(current).Installations);
 
-            File.WriteAllText(file, File.ReadAllText(file).Replace("MaintenanceVersion=\"0\" BuildVersion=\"12\"", "MaintenanceVersion=\"0\" BuildVersion=\"14\""));
+            // The old-layout extension also becomes a mandatory hotfix, which the machine lacks.
+            File.WriteAllText(file, File.ReadAllText(file).Replace("MaintenanceVersion=\"0\" BuildVersion=\"12\"", "MaintenanceVersion=\"0\" BuildVersion=\"14\"").Replace("Kind=\"Patch\" MajorVersion=\"-1\"", "Kind=\"Hotfix\" MajorVersion=\"-1\"").Replace("Demand=\"Optional\"", "Demand=\"Mandatory\""));
             InstallationsConfiguration changed = InstallationsConfiguration.LoadFromFile(file);
             changed.AppendDeviation(current);
             changed.SaveToFile(file);
-            InstallationDeviationInfo installation = Assert.Single(InstallationsConfiguration.LoadFromFile(file).Deviation.Installations);
-            ProductDeviationInfo product = Assert.Single(installation.Deviation.Products);
-            Assert.Equal(("6F1C2A3E-0B7D-4C55-9A61-2F4E8D9B0A11", "ControlTool", "12", null), (installation.ID, product.UniqueName, product.Deviation.BuildVersion, product.Deviation.MajorVersion));
+            InstallationDeviationInfo[] installations = InstallationsConfiguration.LoadFromFile(file).Deviation.Installations.ToArray();
+            Assert.Equal(2, installations.Length);
+            ProductDeviationInfo product = Assert.Single(installations[0].Deviation.Products);
+            Assert.Equal(("6F1C2A3E-0B7D-4C55-9A61-2F4E8D9B0A11", "ControlTool", "12", null), (installations[0].ID, product.UniqueName, product.Deviation.BuildVersion, product.Deviation.MajorVersion));
+            MaintenanceExtensionDeviationInfo missing = Assert.Single(Assert.Single(installations[1].Deviation.Products).Deviation.MaintenanceExtensions);
+            Assert.Equal((ExtensionKind.Hotfix, "-1", false), (missing.Kind, missing.MajorVersion, missing.Deviation.Installed));
         }
 
         [Fact]
