@@ -1310,7 +1310,7 @@ namespace torneTec.SessionManager
             var success = true;
 
             // This check runs before the try, so its exception propagates to the caller. Errors
-            // after it are caught and logged.
+            // after it are caught and logged, and give false.
             if (checkPermission && !PreconditionRequest.Instance.HasCurrentInstallationWriteAccessWithoutAdmin)
             {
                 SessionManagerLogging.WriteErrorLogEntry(@"Error at method torneTec.SessionManager.InstallationSet.DeleteDecryptedArchives: " +
@@ -1400,6 +1400,7 @@ namespace torneTec.SessionManager
             catch (Exception ex)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(typeof(InstallationSet), true, ex, "DeleteDecryptedArchives");
+                success = false;
             }
 
             return success;
@@ -1469,6 +1470,7 @@ namespace torneTec.SessionManager
                 }
 
                 IExtractionResultCollection extractionResults = null;
+                EventHandler<ExtractionProgressEventArgs> progressHandler = null;
                 try
                 {
                     SessionManagerLogging.WriteInfoLogEntry(this.GetType(), $"DecryptionAPI method 'PerformExtractions' will now be called to perform the decryption.", "PerformArchiveDecryption");
@@ -1478,7 +1480,7 @@ namespace torneTec.SessionManager
                         // The handler is an async lambda, so it runs as async void. Its whole body
                         // sits inside the try because an exception escaping it would not reach
                         // this method.
-                        this.DecryptionApi.ExtractionProgressChanged += async (_, args) =>
+                        progressHandler = async (_, args) =>
                             {
                                 try
                                 {
@@ -1503,6 +1505,7 @@ namespace torneTec.SessionManager
                                     reportProgressCallback = null;
                                 }
                             };
+                        this.DecryptionApi.ExtractionProgressChanged += progressHandler;
                     }
 
                     extractionResults = this.DecryptionApi.PerformExtractions(force: force);
@@ -1521,7 +1524,7 @@ namespace torneTec.SessionManager
                         SessionManagerLogging.WriteErrorLogEntry(this.GetType(), $"DecryptionAPI method 'PerformExtractions' has finished with errors. Results: IExtractResultCollection.GlobalResult = '{extractionResults.GlobalResult}', IExtractResultCollection.GlobalDisplayMessage = '{extractionResults.GlobalDisplayMessage}'.", "PerformArchiveDecryption");
                     }
 
-                    SessionManagerLogging.WriteInfoLogEntry(this.GetType(), $"{extractionResults.GlobalExtractedFiles.Count()} files have been extracted.", "PerformArchiveDecryption");
+                    SessionManagerLogging.WriteInfoLogEntry(this.GetType(), $"{extractionResults.GlobalExtractedFiles?.Count() ?? 0} files have been extracted.", "PerformArchiveDecryption");
 
                     resultSummary = success ? "Succeeded" : "Failed";
                     resultDetails = extractionResults.GlobalDisplayMessage;
@@ -1535,6 +1538,14 @@ namespace torneTec.SessionManager
                     resultSummary = "Failed";
                     resultDetails = ex.Message;
                     SessionManagerLogging.WriteExceptionLogEntry(this.GetType(), isErrorLogEntry: true, ex: ex, "PerformArchiveDecryption");
+                }
+                finally
+                {
+                    // The handler belongs to this call only; the API outlives it.
+                    if (progressHandler != null)
+                    {
+                        this.DecryptionApi.ExtractionProgressChanged -= progressHandler;
+                    }
                 }
 
                 // Notify all registered clients to inform about the decrypted files

@@ -83,8 +83,9 @@ namespace torneTec.SessionManager
 
                 if (!writeAccessPossible)
                 {
-                    // Drops the handle after a failed attempt so the next call opens the mutex
+                    // Releases the handle after a failed attempt so the next call opens the mutex
                     // anew.
+                    mutexForWriteAccess.Dispose();
                     mutexForWriteAccess = null;
                 }
             }

@@ -263,6 +263,10 @@ namespace torneTec.SessionManager
                                 ex);
                             returnValue = false;
                         }
+                        finally
+                        {
+                            currentProcess.Dispose();
+                        }
                     }
                 }
             }

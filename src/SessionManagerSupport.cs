@@ -63,7 +63,7 @@ namespace torneTec.SessionManager {
 		/// Returns a copy so callers can't change the stored version; Version is null until it is
 		/// set.
 		/// </summary>
-		Version Interfaces.IAppExtension.Version => this.Version.Clone() as Version;
+		Version Interfaces.IAppExtension.Version => this.Version?.Clone() as Version;
 		/// <summary>
 		/// The internal list is handed out directly, so callers see later additions and removals.
 		/// </summary>
@@ -78,7 +78,7 @@ namespace torneTec.SessionManager {
 		string SessionManagerInterfaces.IAppExtension.RelConfigPath => this.RelConfigPath;
 		string SessionManagerInterfaces.IAppExtension.RootPath => this.RootPath;
 		string SessionManagerInterfaces.IAppExtension.UniqueName => this.UniqueName;
-		Version SessionManagerInterfaces.IAppExtension.Version => this.Version.Clone() as Version;
+		Version SessionManagerInterfaces.IAppExtension.Version => this.Version?.Clone() as Version;
 		IEnumerable<SessionManagerInterfaces.IApplication> SessionManagerInterfaces.IAppExtension.Applications => this.applications;
 
 		#endregion

@@ -233,6 +233,7 @@ namespace torneTec.SessionManager.ContentProvider
 
             LicenseContentProvider.AddLicensesFromLicenseDspFile(installationSet, installationSet.RootDirectory + Constants.ClassicLicenseFilePath);
             success &= ProvideInfoByInstallationSetInstance(installationSet);
+            ProvidePluginRelease2011B(installationSet, setKey, isActive);
             installationSet.Type = InstallationSetKind.Simulation;
             ReadTornetecVs(installationSet.RootDirectory, installationSet);
             ReadLicenseDspFiles(installationSet);

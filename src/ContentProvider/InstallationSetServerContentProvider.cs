@@ -309,9 +309,16 @@ namespace torneTec.SessionManager.ContentProvider
             Dictionary<string, Task<InstallationSet>> tasks = new Dictionary<string, Task<InstallationSet>>();
             foreach (KeyValuePair<string, string> install in installations)
             {
-                // Keyed by root path, so two registry entries pointing at the same root make Add
-                // throw. Unlike ReadInstallationSets, this method has no outer catch, so the
-                // exception faults the calling task.
+                // Keyed by root path. A second registry entry pointing at the same root is
+                // ignored, as a repeated path of the custom installations file is.
+                if (tasks.ContainsKey(install.Value))
+                {
+                    SessionManagerLogging.WriteErrorLogEntry(GetType(),
+                        $"The installation root of registry key '{install.Key}' will be ignored because it was already found before: {install.Value}",
+                        nameof(ReadInstallationSetsFromRegistry));
+                    continue;
+                }
+
                 tasks.Add(install.Value,
                     Task<InstallationSet>.Factory.StartNew(() => CreateInstallationSet(install.Value,
                                                                                        install.Key)));

@@ -19,14 +19,14 @@ namespace torneTec.SessionManager.ServiceProxies
         internal ArchiveExtractionServiceProxy(object callbackObject, string logFileName = "")
             : base(callbackObject, new NetNamedPipeBinding(), new EndpointAddress(RandomAddress))
         {
-            // Any failure to start or wait is swallowed, so construction always succeeds and later
-            // calls are what fail.
+            // A failure to start the helper, or a helper that exits before it listens, is logged
+            // and thrown to the caller.
             try
             {
                 SessionManagerLogging.WriteInfoLogEntry(this.GetType(), "Start.", ".ctor");
                 SessionManagerLogging.WriteInfoLogEntry(String.Format("Logging for decryption will be written to file {0}.txt.", logFileName));
                 string qualifiedName = this.Endpoint.Address.Uri.AbsoluteUri;
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.CreateNoWindow = true;
                 process.StartInfo.UseShellExecute = false;
                 process.StartInfo.FileName = Constants.ServiceHostExecutablePath;
@@ -37,12 +37,24 @@ namespace torneTec.SessionManager.ServiceProxies
                 process.Start();
 
                 // The helper signals a named event called by the full address once it listens;
-                // blocking here keeps calls from reaching the pipe before the host exists.
-                new EventWaitHandle(false, EventResetMode.ManualReset, qualifiedName).WaitOne();
+                // blocking here keeps calls from reaching the pipe before the host exists, unless
+                // the helper has exited.
+                using (EventWaitHandle hostListening = new EventWaitHandle(false, EventResetMode.ManualReset, qualifiedName))
+                {
+                    while (!hostListening.WaitOne(100))
+                    {
+                        if (process.HasExited)
+                        {
+                            throw new Exception(String.Format("The archive extraction service host exited with code {0} before it was ready.", process.ExitCode));
+                        }
+                    }
+                }
                 SessionManagerLogging.WriteInfoLogEntry(this.GetType(), "End.", ".ctor");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                SessionManagerLogging.WriteExceptionLogEntry(this.GetType(), true, ex, ".ctor");
+                throw;
             }
         }
 
@@ -68,13 +80,13 @@ namespace torneTec.SessionManager.ServiceProxies
             SessionManagerLogging.WriteInfoLogEntry(this.GetType(), "Start.", "Extract");
             try
             {
-                // Errors from the service, including a helper that never started, are logged and
-                // not rethrown, so Extract always returns normally.
+                // Errors from the service are logged and rethrown to the caller.
                 this.Channel.Extract(force, installationRootPath);
             }
             catch (Exception ex)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(this.GetType(), true, ex, "Extract");
+                throw;
             }
 
             SessionManagerLogging.WriteInfoLogEntry(this.GetType(), "End.", "Extract");
