@@ -499,7 +499,7 @@ namespace torneTec.SessionManager.ContentProvider
         {
             try
             {
-                var rsa = RSA.Create();
+                using var rsa = RSA.Create();
                 rsa.FromXmlString(publicKeyXml);
                 var doc = new XmlDocument { PreserveWhitespace = false, XmlResolver = null };
                 doc.Load(fullPathToXmlFile);

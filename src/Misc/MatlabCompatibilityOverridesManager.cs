@@ -307,7 +307,7 @@ namespace torneTec.SessionManager.Misc
 
             try
             {
-                var rsaProvider = new RSACryptoServiceProvider();
+                using var rsaProvider = new RSACryptoServiceProvider();
                 rsaProvider.FromXmlString(Resources.XmlSigningPublicKey);
 
                 // Read the signed before signing XML to be signed content.

@@ -60,7 +60,8 @@ namespace torneTec.SessionManager.Services
 
         /// <summary>
         /// Reads the default value of CLSID\{clsid}\LocalServer32 and compares it with the expected
-        /// server path, in long form and case-insensitively. Any missing key gives false.
+        /// server path, in long form and case-insensitively. Any missing key, or an expected server
+        /// file that does not exist, gives false.
         /// </summary>
         private bool IsServerRegistered(string automationServerPath, RegistryKey clsidRootKey, string clsidString)
         {
@@ -78,7 +79,8 @@ namespace torneTec.SessionManager.Services
                             {
                                 // A default value that is not a string becomes null here.
                                 string csserverPath = localserverKey.GetValue(null) as string;
-                                if (0 == string.Compare(ToLongPath(csserverPath), ToLongPath(automationServerPath), StringComparison.OrdinalIgnoreCase))
+                                string longServerPath = ToLongPath(automationServerPath);
+                                if (longServerPath.Length > 0 && 0 == string.Compare(ToLongPath(csserverPath), longServerPath, StringComparison.OrdinalIgnoreCase))
                                 {
                                     result = true;
                                 }
@@ -101,7 +103,7 @@ namespace torneTec.SessionManager.Services
             {
                 if (File.Exists(server))
                 {
-                    Process proc = Process.Start(server, "/regserver");
+                    using Process proc = Process.Start(server, "/regserver");
                     if (proc != null)
                     {
                         // Blocks the calling thread until the server exits.

@@ -24,6 +24,7 @@ namespace torneTec.SessionManager.Services
         private readonly InstallServiceProvider installServiceProvider;
         private readonly IMatlabIntegrationInfo matlabIntInfo;
         private static MatlabIntegrationManager instance;
+        private EventHandler gainedWriteAccessHandler;
 
         #endregion
 
@@ -59,7 +60,7 @@ namespace torneTec.SessionManager.Services
 
                 // When write access is gained later, the info is initialized again for write
                 // access. The check below ensures this happens at most once.
-                PreconditionRequest.GainedWriteAccess += (_, _) =>
+                gainedWriteAccessHandler = (_, _) =>
                 {
                     // The cast requires the provider to return the concrete MatlabIntegrationInfo.
                     // Any other implementation makes the handler throw.
@@ -70,6 +71,7 @@ namespace torneTec.SessionManager.Services
                     }
                     InitializeMatlabIntegrationInfo();
                 };
+                PreconditionRequest.GainedWriteAccess += gainedWriteAccessHandler;
             }
             catch (Exception ex)
             {
@@ -83,13 +85,14 @@ namespace torneTec.SessionManager.Services
         #region Internal Methods
 
         /// <summary>
-        /// Drops the cached instance and builds a new one at once through the getter. The
-        /// constructor runs again, including its log and event subscription.
+        /// Drops the cached instance and its event subscription, and builds a new one at once
+        /// through the getter. The constructor runs again, including its log and event subscription.
         /// </summary>
         internal static void RecreateInstance()
         {
             SessionManagerLogging.WriteInfoLogEntry(typeof(MatlabIntegrationManager), "Start.", "RecreateInstance");
 
+            PreconditionRequest.GainedWriteAccess -= instance?.gainedWriteAccessHandler;
             instance = null;
             _ = Instance;
 
@@ -1458,8 +1461,8 @@ namespace torneTec.SessionManager.Services
 
         /// <summary>
         /// Only conflicts decide the result; the not-officially-supported list is information for
-        /// the caller. If an exception occurs, the method still returns true, with whatever the
-        /// lists held by then.
+        /// the caller. If an exception occurs, the method returns false, with whatever the lists
+        /// held by then.
         /// </summary>
         internal bool ExistingIntegrationsAllowIntegration(InstallationSet installationSet, string associatedMatlabRoot, out List<InstallationSet> conflictingIntegrations, out List<InstallationSet> notOfficiallySupportedIntegrations, out Version actuallyAvailableDotNetVersion)
         {
@@ -1533,6 +1536,7 @@ namespace torneTec.SessionManager.Services
             catch (Exception exExistingIntegrationsAllowIntegration)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, exExistingIntegrationsAllowIntegration, "ExistingIntegrationsAllowIntegration");
+                integrationAllowed = false;
             }
             return integrationAllowed;
         }

@@ -1046,8 +1046,8 @@ namespace torneTec.Common.Matlab.Implementation
                             // also recognised.
                             currentLine = currentLine.Replace(" ", string.Empty);
 
-                            // Also find "%%% BEGIN ENTRIES %%%" 
-                            if (currentLine.Contains(@"p=[") || currentLine.Contains(@"%%% BEGIN ENTRIES %%%"))
+                            // Also find "%%% BEGIN ENTRIES %%%", whose spaces are removed by now
+                            if (currentLine.Contains(@"p=[") || currentLine.Contains(@"%%%BEGINENTRIES%%%"))
                             {
                                 break;
                             }

@@ -72,21 +72,21 @@ namespace torneTec.Common.Matlab.Implementation {
 
 			try {
 				// Query the active MATLAB "clsid".
-				RegistryKey activeMatlabKeyCurVer = Registry.ClassesRoot.OpenSubKey(@"Matlab.Application\CurVer");
+				using RegistryKey activeMatlabKeyCurVer = Registry.ClassesRoot.OpenSubKey(@"Matlab.Application\CurVer");
 				if (activeMatlabKeyCurVer != null) {
 					// Get the assembly qualified name of the MatlabApplicationClass.
 					string assemblyQualifiedNameOfMatlabApplication =
 						(string) activeMatlabKeyCurVer.GetValue(string.Empty);
 
 					// Query the clsid related on the currently active MATLAB installation.
-					RegistryKey activeMatlabKeyClsid = Registry.ClassesRoot.OpenSubKey(
+					using RegistryKey activeMatlabKeyClsid = Registry.ClassesRoot.OpenSubKey(
 						assemblyQualifiedNameOfMatlabApplication + @"\CLSID");
 					if (activeMatlabKeyClsid != null) {
 						// Get the active MATLAB "clsid" information.
 						string clsidOfActiveMatlab = (string) activeMatlabKeyClsid.GetValue(string.Empty);
 
 						// Query the path of the local COM server for the currently active MATLAB installation.
-						RegistryKey activeMatlabKeyLocalServer32 = Registry.ClassesRoot.OpenSubKey(
+						using RegistryKey activeMatlabKeyLocalServer32 = Registry.ClassesRoot.OpenSubKey(
 							@"CLSID\" + clsidOfActiveMatlab + @"\LocalServer32");
 						if (activeMatlabKeyLocalServer32 != null) {
 							// Get the path of the local COM server for the currently active MATLAB installation.

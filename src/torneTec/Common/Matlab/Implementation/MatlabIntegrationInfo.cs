@@ -1187,7 +1187,6 @@ namespace torneTec.Common.Matlab.Implementation
                         IndentChars = "  ",
                         NewLineOnAttributes = true
                     };
-                    xmlWriter = XmlWriter.Create(SerializationFilePath, settings);
 
                     var document = new XmlDocument();
                     var xmlNodeMlIntegrationInfo = document.CreateNode(Resources.NodeTypeElement,
@@ -1240,6 +1239,8 @@ namespace torneTec.Common.Matlab.Implementation
                         }
                     }
 
+                    // The file is opened, and so emptied, only once the document is complete.
+                    xmlWriter = XmlWriter.Create(SerializationFilePath, settings);
                     document.Save(xmlWriter);
                 }
                 SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(SaveChanges));
@@ -1247,6 +1248,11 @@ namespace torneTec.Common.Matlab.Implementation
             catch (Exception e)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, e, nameof(SaveChanges));
+                if (fileErrorCode == MatlabIntegrationErrorCode.None)
+                {
+                    fileErrorCode = MatlabIntegrationErrorCode.UnexpectedFailure;
+                    fileErrorMessage = e.Message;
+                }
             }
             finally
             {
@@ -1533,13 +1539,13 @@ namespace torneTec.Common.Matlab.Implementation
                     if (masterSetupKey.GetValue("ActiveVersion") is string activeVersion
                         && !string.IsNullOrEmpty(activeVersion))
                     {
-                        var versionKey = masterSetupKey.OpenSubKey(activeVersion);
+                        using var versionKey = masterSetupKey.OpenSubKey(activeVersion);
                         if (versionKey != null)
                         {
                             if (versionKey.GetValue("ActiveSet") is string activeSet
                                 && !string.IsNullOrEmpty(activeSet))
                             {
-                                var instSetkey = versionKey.OpenSubKey(activeSet);
+                                using var instSetkey = versionKey.OpenSubKey(activeSet);
                                 if (instSetkey != null)
                                 {
                                     // get MatlabDir of classic torneTec
