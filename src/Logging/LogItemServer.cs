@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Text;
@@ -52,8 +53,9 @@ namespace torneTec.SessionManager.Logging
         private void Initialize()
         {
             // The path must be determined first, because determining it also acquires the named
-            // mutex that reserves the file name for this process.
-            this.logFilePath = DetermineTraceLogPath(ref this.logFileAccess);
+            // mutex that reserves the file name for this process. A path assigned through
+            // LogFilePath is kept.
+            this.logFilePath = this.logFilePath ?? DetermineTraceLogPath(ref this.logFileAccess);
             // The header is appended, not written over, so an existing file of the same name keeps
             // its earlier entries.
             File.AppendAllText(new FileInfo(this.LogFilePath).FullName, GenerateLogFileInfo(), Encoding.UTF8);
@@ -75,8 +77,8 @@ namespace torneTec.SessionManager.Logging
             protected set
             {
                 this.logFilePath = value;
-                // Setting the path runs Initialize again, which determines a new path through
-                // DetermineTraceLogPath and replaces the value just assigned.
+                // Setting the path runs Initialize again, which writes the header block into the
+                // file at the assigned path.
                 this.OnLogFilePathChanged();
             }
         }
@@ -128,7 +130,7 @@ namespace torneTec.SessionManager.Logging
                 var assemblyFileversionAttribute = ExecutingAssembly.GetCustomAttribute<AssemblyFileVersionAttribute>();
 
                 // The main module represents the executable file itself
-                Process currentProcess = Process.GetCurrentProcess();
+                using Process currentProcess = Process.GetCurrentProcess();
 
                 // Without a main module the process and product fields are left out, yet the
                 // closing quote below is still appended.
@@ -189,12 +191,13 @@ namespace torneTec.SessionManager.Logging
         }
 
         /// <summary>
-        /// Writes a log item into the trace log file.
+        /// Writes a log item into the trace log file, one call at a time.
         /// </summary>
         /// <param name="message">The information to log.</param>
         /// <param name="error">A flag indicating, whether the informaiton is an error or not.</param>
         /// <param name="ex">The exception.</param>
         /// <param name="userResponse">The user response.</param>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         private void WriteToLogGeneric(string message, bool error, Exception ex, string userResponse)
         {
             try
@@ -331,7 +334,7 @@ namespace torneTec.SessionManager.Logging
                 int suffix = 1;
 
                 // First get the current process
-                Process currentProcess = Process.GetCurrentProcess();
+                using Process currentProcess = Process.GetCurrentProcess();
 
                 processName = currentProcess.ProcessName;
 
@@ -342,6 +345,7 @@ namespace torneTec.SessionManager.Logging
                     // same process get different mutexes and files.
                     processName += "_" + Environment.UserName;
                 }
+                string firstName = processName;
 
                 // The named mutex reserves a file name across processes. Each running instance
                 // holds one name, and later instances get a numbered suffix.
@@ -353,7 +357,8 @@ namespace torneTec.SessionManager.Logging
                     // get the filepath just for this run
                     // Hint: we add the suffix between mutexname and .txt to place all log files from the same installer after each other
                     // This makes the file easier readable
-                    processName = currentProcess.ProcessName + "_" + suffix.ToString();
+                    processName = firstName + "_" + suffix.ToString();
+                    logFileAccess.Dispose();
                     logFileAccess = new Mutex(false, processName);
                     suffix++;
                 }

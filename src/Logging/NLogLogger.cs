@@ -54,7 +54,8 @@ namespace torneTec.SessionManager.Logging
                 // Check if netstandard.dll is loaded into the target process space.
                 // Any .NET Core based (self-contained or standard) and .NET based target process MUST contain netstandard.dll.
                 // A more technical solution would be implemented, if such technique is known. Until then we use the module search method.
-                foreach (ProcessModule foundProcessModule in Process.GetCurrentProcess().Modules.Cast<ProcessModule>())
+                using Process currentProcess = Process.GetCurrentProcess();
+                foreach (ProcessModule foundProcessModule in currentProcess.Modules.Cast<ProcessModule>())
                 {
                     if (foundProcessModule.ModuleName.StartsWith("netstandard.dll"))
                     {

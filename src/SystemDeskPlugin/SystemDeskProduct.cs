@@ -62,7 +62,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
             // The active version is the one whose COM class is registered for the
             // SystemDesk.Application ProgID; the ProgID's CLSID default value leads to the
             // LocalServer32 entry.
-            RegistryKey rootKey =
+            using RegistryKey rootKey =
                 Registry.ClassesRoot.OpenSubKey("SystemDesk.Application\\CLSID");
 
             // if there is no key
@@ -79,7 +79,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
             string serverkeyname = string.Format("CLSID\\{0}\\LocalServer32", guidActiveServer);
 
             // server key
-            RegistryKey serverKey = Registry.ClassesRoot.OpenSubKey(serverkeyname);
+            using RegistryKey serverKey = Registry.ClassesRoot.OpenSubKey(serverkeyname);
 
             // if there is no key
             if (serverKey == null)
@@ -127,7 +127,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
         {
             // Registration is done by the executable itself; waiting keeps Activate synchronous so
             // IsActive read afterwards sees the new registry state.
-            Process process = Process.Start(this.SystemDeskExe, "-register");
+            using Process process = Process.Start(this.SystemDeskExe, "-register");
             if (process != null)
             {
                 process.WaitForExit();
@@ -149,7 +149,7 @@ namespace torneTec.SessionManager.SystemDeskPlugin
         {
             // Same blocking behaviour as Activate so the unregister is finished before the call
             // returns.
-            Process process = Process.Start(this.SystemDeskExe, "-unregister");
+            using Process process = Process.Start(this.SystemDeskExe, "-unregister");
             if (process != null)
             {
                 process.WaitForExit();

@@ -161,7 +161,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
                 string commandArgs = string.Format("/s /f1{0} /ngactivate:", Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be set to active with the help of the classic installation manager.
-                Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
+                using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
                 if (process != null)
                 {
                     // Blocks until the manager exits so the change is complete before returning;
@@ -183,7 +183,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
                 string commandArgs = string.Format("/s /f1{0} /ngsave", Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be deactivated with the help of the classic installation manager.
-                Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
+                using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
                 if (process != null)
                 {
                     process.WaitForExit();
@@ -222,7 +222,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
                 string commandArgs = String.Format("/s /f1{0} /ngremove:", Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be removed with the help of the classic installation manager.
-                Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
+                using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
                 if (process != null)
                 {
                     process.WaitForExit();
@@ -245,7 +245,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
                 string commandArgs = string.Format("/s /f1{0} /ngdefault", Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be reset to the default factory setting with the help of the classic installation manager.
-                Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
+                using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
                 if (process != null)
                 {
                     process.WaitForExit();

@@ -117,7 +117,7 @@ namespace torneTec.SessionManager.Tests
 
             Assert.Equal(first.LogFilePath, again.LogFilePath);
             Assert.NotEqual(first.LogFilePath, second.LogFilePath);
-            Assert.Matches("^" + Regex.Escape(Path.Combine(LogItemServer.InstallationManagerLogFileFolder.FullName, "torneTec_InstallationManagerLog_" + Process.GetCurrentProcess().ProcessName + "_")) + "\\d+\\.txt$", second.LogFilePath);
+            Assert.Matches("^" + Regex.Escape(Path.Combine(LogItemServer.InstallationManagerLogFileFolder.FullName, "torneTec_InstallationManagerLog_" + Process.GetCurrentProcess().ProcessName + "_" + Environment.UserName + "_")) + "\\d+\\.txt$", second.LogFilePath);
 
             File.WriteAllText(second.LogFilePath, string.Concat(Enumerable.Range(1, 1200).Select(i => $"\n<LogItem> Type=\"Info\"\tMessage=\"entry {i}:{new string('x', 1700)}\" </LogItem>")));
             Assert.True(new FileInfo(second.LogFilePath).Length > LogItemServer.MaxLogFileSize);
