@@ -200,21 +200,21 @@ namespace torneTec.SessionManager
         /// </summary>
         internal static bool IsAUDLess35(this Interfaces.IInstallationSet value)
         {
-            bool isAUDLess17 = false;
+            bool isAUDLess35 = false;
 
             if (value.Type == InstallationSetKind.SystemLinkServer)
             {
                 if (value.MajorVersion < 3)
                 {
-                    isAUDLess17 = true;
+                    isAUDLess35 = true;
                 }
                 else if (value.MajorVersion == 3 && value.MinorVersion < 5)
                 {
-                    isAUDLess17 = true;
+                    isAUDLess35 = true;
                 }
             }
 
-            return isAUDLess17;
+            return isAUDLess35;
         }
 
         internal static bool IsTLLess33(this Interfaces.IInstallationSet value)
@@ -619,12 +619,12 @@ namespace torneTec.SessionManager
 
         internal static string OptionalAttribute(this XElement element, string attributeName)
         {
-            XAttribute xamlAttribute = element.Attribute(attributeName);
+            XAttribute attribute = element.Attribute(attributeName);
             // A missing attribute gives an empty string, so callers cannot tell it apart from an
             // attribute that is present but empty.
-            if (xamlAttribute != null)
+            if (attribute != null)
             {
-                return xamlAttribute.Value;
+                return attribute.Value;
             }
             else
             {
@@ -635,13 +635,13 @@ namespace torneTec.SessionManager
         internal static int OptionalIntAttribute(this XElement element, string attributeName, int defaultValue)
         {
             int value = defaultValue;
-            XAttribute xamlAttribute = element.Attribute(attributeName);
-            if (xamlAttribute != null)
+            XAttribute attribute = element.Attribute(attributeName);
+            if (attribute != null)
             {
                 // When the attribute is present, its text must parse as an int, and a non-numeric
                 // value throws FormatException. The default value applies only when the attribute
                 // is absent.
-                value = int.Parse(xamlAttribute.Value);
+                value = int.Parse(attribute.Value);
             }
 
             return value;
@@ -656,10 +656,10 @@ namespace torneTec.SessionManager
         internal static string OptionalStringAttribute(this XElement element, string attributeName, string defaultValue)
         {
             string value = defaultValue;
-            XAttribute xamlAttribute = element.Attribute(attributeName);
-            if (xamlAttribute != null)
+            XAttribute attribute = element.Attribute(attributeName);
+            if (attribute != null)
             {
-                value = xamlAttribute.Value;
+                value = attribute.Value;
             }
 
             return value;
