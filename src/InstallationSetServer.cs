@@ -135,8 +135,8 @@ namespace torneTec.SessionManager
                 if(!this.initialized)
                 {
                     SessionManagerLogging.WriteInfoLogEntry("Method torneTec.SessionManager.InstallationSetServer.Initialize: Start.");
-                    InternalInterfaces.IInstallationSetServerContentProvider s = new SessionManager.ContentProvider.InstallationSetServerContentProvider(installationSetRootPath);
-                    s.FillInstallationSetServer(this);
+                    InternalInterfaces.IInstallationSetServerContentProvider installationSetServerContentProvider = new SessionManager.ContentProvider.InstallationSetServerContentProvider(installationSetRootPath);
+                    installationSetServerContentProvider.FillInstallationSetServer(this);
                     this.initialized = true;
                     SessionManagerLogging.WriteInfoLogEntry("Method torneTec.SessionManager.InstallationSetServer.Initialize: End.");
                 }
@@ -148,21 +148,21 @@ namespace torneTec.SessionManager
             }
         }
 
-        internal void InitializeForTest(InternalInterfaces.IInstallationSetServerContentProvider s)
+        internal void InitializeForTest(InternalInterfaces.IInstallationSetServerContentProvider installationSetServerContentProvider)
         {
             SessionManagerLogging.WriteInfoLogEntry("Method torneTec.SessionManager.InstallationSetServer.InitializeForTest: Start.");
             try
             {
                 // A null provider is logged and ignored without throwing, and the server stays
                 // uninitialized.
-                if(s == null)
+                if(installationSetServerContentProvider == null)
                 {
                     SessionManagerLogging.WriteErrorLogEntry("Error in method torneTec.SessionManager.InstallationSetServer.InitializeForTest: The specified parameter installationSetServerContentProvider must not be null.");
                     return;
                 }
                 if(!initialized)
                 {
-                    s.FillInstallationSetServer(this);
+                    installationSetServerContentProvider.FillInstallationSetServer(this);
                     initialized = true;
                 }
             }
@@ -238,16 +238,16 @@ namespace torneTec.SessionManager
                 {
                     return null;
                 }
-                Assembly a = null;
+                Assembly assembly = null;
                 this.unansweredRequests.Add(args.Name);
                 if (this.CurrentPluginDirectory != null)
                 {
-                    a = AssemblyResolve.ResolveInDirectory(this.CurrentPluginDirectory, args);
+                    assembly = AssemblyResolve.ResolveInDirectory(this.CurrentPluginDirectory, args);
                 }
                 // The name is removed again after the probe so that a later request for the same
                 // assembly is tried again and not refused.
                 this.unansweredRequests.Remove(args.Name);
-                return a;
+                return assembly;
             }
         }
 
@@ -576,7 +576,7 @@ namespace torneTec.SessionManager
                                             // Products that implement IMatlabConfigPath supply
                                             // separate paths per bitness. All other products fall
                                             // back to the single integration folder.
-                                            if ((product as SessionManager.Interfaces.IMatlabConfigPath) is SessionManager.Interfaces.IMatlabConfigPath matlabConfigPath)
+                                            if (product is SessionManager.Interfaces.IMatlabConfigPath matlabConfigPath)
                                             {
                                                 // The x64 or x86 path is chosen by the bitness of
                                                 // the MATLAB installation at matlabRootPath, not by
@@ -633,15 +633,15 @@ namespace torneTec.SessionManager
                     // The flag turns true once an entry has been written, so a separator goes
                     // before every entry except the first. For example, ["C:\A", "C:\B"] becomes
                     // "C:\A;C:\B".
-                    bool first = false;
+                    bool separatorNeeded = false;
                     foreach (string pathEntry in integrateFolderList)
                     {
-                        if (first)
+                        if (separatorNeeded)
                         {
                             sb.Append(';');
                         }
                         sb.Append(pathEntry);
-                        first = true;
+                        separatorNeeded = true;
                     }
                     result = sb.ToString();
                 }
