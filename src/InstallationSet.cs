@@ -796,7 +796,7 @@ namespace torneTec.SessionManager
                         // because in some cases we get "System.Reflection.TargetInvocationException" exceptions.
                         // see VEOSDEV-17207
                         string typeName = typeof(ISupportPlugin).ToString();
-                        string myLegacyTypeName = typeof(ILegacySupportPlugin).ToString();
+                        string legacyTypeName = typeof(ILegacySupportPlugin).ToString();
 
                         foreach (Type type in asm.GetTypes())
                         {
@@ -811,7 +811,7 @@ namespace torneTec.SessionManager
                                 }
                                 // A legacy support plugin is wrapped so callers always receive the
                                 // current ISupportPlugin interface.
-                                if (type.GetInterface(myLegacyTypeName) != null)
+                                if (type.GetInterface(legacyTypeName) != null)
                                 {
                                     var legacySupportPlugin = Activator.CreateInstance(type) as ILegacySupportPlugin;
                                     this.supportPluginInterface = Legacy.PluginWrapperFactory.CreateSupportPluginWrapper(legacySupportPlugin);
@@ -1021,7 +1021,7 @@ namespace torneTec.SessionManager
                 catch (Exception ex)
                 {
                     this.installationSetPluginLoadFailed = true;
-                    SessionManagerLogging.WriteErrorLogEntry(GetType(), "Loading installation set plugin for Installation Set '" + @RootDirectory + "' failed. (" +
+                    SessionManagerLogging.WriteErrorLogEntry(GetType(), "Loading installation set plugin for Installation Set '" + RootDirectory + "' failed. (" +
                         ex.Message + ")", "EnsureInstallationSetPluginLoaded");
                 }
                 finally
@@ -1205,11 +1205,10 @@ namespace torneTec.SessionManager
 
         internal void RemoveAppExtension(AppExtension appExtension)
         {
-            var candidate = appExtension;
             // Null or unknown extensions are ignored without an error.
-            if (candidate != null && this.appExtensions.Contains(candidate))
+            if (appExtension != null && this.appExtensions.Contains(appExtension))
             {
-                this.appExtensions.Remove(candidate);
+                this.appExtensions.Remove(appExtension);
             }
 
         }
