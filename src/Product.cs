@@ -33,22 +33,22 @@ namespace torneTec.SessionManager
         /// </summary>
         internal ProductExtension AddExtension()
         {
-            ProductExtension temp = new ProductExtension
+            ProductExtension newExtension = new ProductExtension
             {
                 Product = this
             };
 
-            productExtensions.Add(temp);
-            return temp;
+            productExtensions.Add(newExtension);
+            return newExtension;
         }
 
         internal EncryptedArchive AddEncryptedArchive()
         {
             // The archive receives this product through its constructor and is stored in creation
             // order.
-            var temp = new EncryptedArchive(this);
-            encryptedArchives.Add(temp);
-            return temp;
+            var newArchive = new EncryptedArchive(this);
+            encryptedArchives.Add(newArchive);
+            return newArchive;
         }
 
         public override string ToString()
