@@ -298,24 +298,24 @@ namespace torneTec.SessionManager
                 // the loop may see different sets.
                 if (ConflictingGuilessPrograms.Count > 0)
                 {
-                    string gNames = string.Empty;
-                    foreach (var process in ConflictingGuilessPrograms)
+                    string programNames = string.Empty;
+                    foreach (var program in ConflictingGuilessPrograms)
                     {
                         // Builds e.g. "a; b; " with a trailing separator.
-                        gNames += process;
-                        gNames += "; ";
+                        programNames += program;
+                        programNames += "; ";
                     }
-                    SessionManagerLogging.WriteInfoLogEntry("Conflicting GUI-less programs: " + gNames);
+                    SessionManagerLogging.WriteInfoLogEntry("Conflicting GUI-less programs: " + programNames);
                 }
                 if (ConflictingGuiPrograms.Count > 0)
                 {
-                    string gNames = string.Empty;
-                    foreach (var process in ConflictingGuiPrograms)
+                    string programNames = string.Empty;
+                    foreach (var program in ConflictingGuiPrograms)
                     {
-                        gNames += process;
-                        gNames += "; ";
+                        programNames += program;
+                        programNames += "; ";
                     }
-                    SessionManagerLogging.WriteInfoLogEntry("Conflicting GUI-based programs: " + gNames);
+                    SessionManagerLogging.WriteInfoLogEntry("Conflicting GUI-based programs: " + programNames);
                 }
 
                 SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", "WriteConflictingProgramsToLog");
