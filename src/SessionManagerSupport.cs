@@ -98,10 +98,9 @@ namespace torneTec.SessionManager {
 			return versionRange;
 		}
 		internal void RemoveVersionRange(VersionRange versionRange) {
-			VersionRange versRange = versionRange;
 			// Removing null or a range that isn't in the list does nothing.
-			if (versRange != null && versions.Contains(versRange)) {
-				versions.Remove(versRange);
+			if (versionRange != null && versions.Contains(versionRange)) {
+				versions.Remove(versionRange);
 			}
 		}
 

@@ -66,14 +66,12 @@ namespace torneTec.SessionManager
         /// </summary>
         internal void SetUpperLimit(int major, int minor, int maintenance, int build)
         {
-            System.Version upLimit = new System.Version(major, minor, maintenance, build);
-            upperLimit = upLimit;
+            upperLimit = new System.Version(major, minor, maintenance, build);
         }
 
         internal void SetLowerLimit(int major, int minor, int maintenance, int build)
         {
-            System.Version loLimit = new System.Version(major, minor, maintenance, build);
-            lowerLimit = loLimit;
+            lowerLimit = new System.Version(major, minor, maintenance, build);
         }
 
         /// <summary>

@@ -59,8 +59,7 @@ namespace torneTec.SessionManager
 					foreach (string includedSchema in this.includedSchemas)
 						settings.Schemas.Add(null, XmlReader.Create(new StringReader(includedSchema)));
 
-					var foo = new StringReader(this.xmlContent);
-					XmlReader reader = XmlReader.Create(foo, settings);
+					XmlReader reader = XmlReader.Create(new StringReader(this.xmlContent), settings);
 					while (reader.Read()) ;
 					schemaReader.Close();
 					// An exception skips both Close calls and leaves the readers open.
