@@ -8,13 +8,13 @@ namespace torneTec.SessionManager
 	internal static class InstallationSetKindInfo
 	{
 		private static readonly List<InstallationSetKind> NonExclusiveMatlabIntegrations;
-		private static readonly List<InstallationSetKind> MatlabIntegrationsEditableForInActive;
+		private static readonly List<InstallationSetKind> MatlabIntegrationsEditableForInactive;
 		private static readonly List<InstallationSetKind> MatlabConfigPathsForInactiveInstallations;
 
 		static InstallationSetKindInfo()
 		{
 			NonExclusiveMatlabIntegrations = new List<InstallationSetKind>();
-			MatlabIntegrationsEditableForInActive = new List<InstallationSetKind>();
+			MatlabIntegrationsEditableForInactive = new List<InstallationSetKind>();
 			MatlabConfigPathsForInactiveInstallations = new List<InstallationSetKind>();
 			// Runs once per process, before first use, so every later lookup reads the filled
 			// lists.
@@ -28,7 +28,7 @@ namespace torneTec.SessionManager
 				SessionManagerLogging.WriteInfoLogEntry("Begin evaluating InstallationSetKindInfo.xml");
 				var content = XElement.Parse(Properties.Resources.InstallationSetKindInfo);
 				CopyContent(content.Element("SupportsNonExclusiveMatlabIntegrations"), NonExclusiveMatlabIntegrations);
-				CopyContent(content.Element("SupportsEditingMatlabIntegrationsForInactiveInstallations"), MatlabIntegrationsEditableForInActive);
+				CopyContent(content.Element("SupportsEditingMatlabIntegrationsForInactiveInstallations"), MatlabIntegrationsEditableForInactive);
 				CopyContent(content.Element("SupportsMatlabConfigPathsForInactiveInstallations"), MatlabConfigPathsForInactiveInstallations);
 			}
 			catch (Exception ex)
@@ -65,7 +65,7 @@ namespace torneTec.SessionManager
 
 		internal static bool SupportsEditingMatlabIntegrationsForInactiveInstallations(InstallationSetKind installationSetKind)
 		{
-			return MatlabIntegrationsEditableForInActive.Contains(installationSetKind);
+			return MatlabIntegrationsEditableForInactive.Contains(installationSetKind);
 		}
 
 		internal static bool SupportsMatlabConfigPathsForInactiveInstallations(InstallationSetKind installationSetKind)
