@@ -186,13 +186,13 @@ namespace torneTec.SessionManager.Configuration
                                         break;
                                     }
 
-                                    var verionOfProduct = relevantProduct.Configuration.GetVersion();
+                                    var versionOfProduct = relevantProduct.Configuration.GetVersion();
 
                                     if (versionOfRestriction != null)
                                     {
                                         // compare the version of the xml item with the version of the restriction item
                                         ComparisonOperator compareResult =
-                                            verionOfProduct.Compare(versionOfRestriction);
+                                            versionOfProduct.Compare(versionOfRestriction);
                                         // ComparisonOperator = 'String.Equal' when attribute missing
                                         ComparisonOperator op = (restriction.ComparisonOperatorSpecified
                                             ? restriction.ComparisonOperator

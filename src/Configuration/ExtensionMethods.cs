@@ -240,25 +240,25 @@ namespace torneTec.SessionManager.Configuration
         /// </summary>
         internal static List<Extension> FindItemsWithSuccessors(this List<Extension> value)
         {
-            var successors = new List<Extension>();
+            var itemsWithSuccessors = new List<Extension>();
             foreach (var item in value)
             {
                 if (item.PredecessorsSpecified)
                 {
                     foreach(var predecessor in item.Predecessors.Predecessor)
                     {
-                        Extension successor = value.FindItem(predecessor.GetVersion());
-                        if(successor != null)
+                        Extension predecessorItem = value.FindItem(predecessor.GetVersion());
+                        if(predecessorItem != null)
                         {
-                            if (!successors.Contains(successor))
+                            if (!itemsWithSuccessors.Contains(predecessorItem))
                             {
-                                successors.Add(successor);
+                                itemsWithSuccessors.Add(predecessorItem);
                             }
                         }
                     }
                 }
             }
-            return successors;
+            return itemsWithSuccessors;
         }
 
         /// <summary>

@@ -324,9 +324,9 @@ namespace torneTec.SessionManager.Configuration
                 if (!PreconditionRequest.Instance.GetHasCurrentInstallationWriteAccess(out RestrictionItem restrictionItem))
                 {
                     var reason = "It is currently not possible to apply a configuration to the local system. More information: " + restrictionItem.Restriction + " " + restrictionItem.Solution;
-                    var sessionsManagerException = new SessionManagerException(reason);
+                    var sessionManagerException = new SessionManagerException(reason);
                     SessionManagerLogging.WriteErrorLogEntry(GetType(), reason +" An exception will now be thrown.", "Apply");
-                    throw sessionsManagerException;
+                    throw sessionManagerException;
                 }
 
                 GetInstallations(sessionManager, out Dictionary<InstallationConfigurationInfo, InstallationSet> configurationTuples);
@@ -454,7 +454,7 @@ namespace torneTec.SessionManager.Configuration
                                         }
                                         if (currentProduct.Configuration.MaintenanceExtensions != null)
                                         {
-                                            var mainteanceExtensionDeviationInfoDeviation = new List<MaintenanceExtensionDeviationInfo>();
+                                            var maintenanceExtensionDeviationInfoDeviation = new List<MaintenanceExtensionDeviationInfo>();
                                             foreach (var currentMaintenanceExtension in currentProduct.Configuration.MaintenanceExtensions)
                                             {
                                                 var compareMaintenanceExtension = compareProduct.Configuration.MaintenanceExtensions.Find(delegate(MaintenanceExtensionConfigurationInfo item)
@@ -486,14 +486,14 @@ namespace torneTec.SessionManager.Configuration
                                                 }
 
                                                 if (meItemDeviationInfo.HasDeviations == true)
-                                                    mainteanceExtensionDeviationInfoDeviation.Add(meItemDeviationInfo);
+                                                    maintenanceExtensionDeviationInfoDeviation.Add(meItemDeviationInfo);
                                             }
-                                            if (mainteanceExtensionDeviationInfoDeviation.Count > 0)
+                                            if (maintenanceExtensionDeviationInfoDeviation.Count > 0)
                                             {
                                                 if (prodDeviationInfo.Deviation == null)
                                                     prodDeviationInfo.Deviation = new ProductDeviation();
 
-                                                prodDeviationInfo.Deviation.MaintenanceExtensions.AddRange(mainteanceExtensionDeviationInfoDeviation);
+                                                prodDeviationInfo.Deviation.MaintenanceExtensions.AddRange(maintenanceExtensionDeviationInfoDeviation);
                                                 prodDeviationInfo.HasDeviations = true;
                                             }
                                         }
