@@ -193,10 +193,10 @@ namespace torneTec.SessionManager.Configuration
                                         // compare the version of the xml item with the version of the restriction item
                                         ComparisonOperator compareResult =
                                             versionOfProduct.Compare(versionOfRestriction);
-                                        // ComparisonOperator = 'String.Equal' when attribute missing
+                                        // ComparisonOperator = 'eq' when attribute missing
                                         ComparisonOperator op = (restriction.ComparisonOperatorSpecified
                                             ? restriction.ComparisonOperator
-                                            : ComparisonOperator.Equal);
+                                            : ComparisonOperator.eq);
 
                                         // if for example the restriction is 'Required' and
                                         // the version of the xml item is equal to the version of the restriction item
@@ -249,10 +249,10 @@ namespace torneTec.SessionManager.Configuration
                                                     existingMaintenanceExtensions.MaintenanceVersion,
                                                     existingMaintenanceExtensions.BuildVersion)
                                                 .Compare(wantedVersion);
-                                            // ComparisonOperator = 'String.Equal' when attribute missing
+                                            // ComparisonOperator = 'eq' when attribute missing
                                             ComparisonOperator op = (restriction.ComparisonOperatorSpecified
                                                 ? restriction.ComparisonOperator
-                                                : ComparisonOperator.Equal);
+                                                : ComparisonOperator.eq);
 
                                             // if for example the restriction is 'Required' and
                                             // the version of the xml item is equal to the version of the restriction item
@@ -276,7 +276,7 @@ namespace torneTec.SessionManager.Configuration
                                         bExtensionHasRestrictions = true;
                                         ComparisonOperator op = (restriction.ComparisonOperatorSpecified
                                             ? restriction.ComparisonOperator
-                                            : ComparisonOperator.Equal);
+                                            : ComparisonOperator.eq);
                                         SessionManagerLogging.WriteInfoLogEntry(GetType(), String.Format(
                                             "There is a conflict with the following restriction:  MaintenanceExtension is '{0}' for version(s) '{1}' '{2}'. {3}",
                                             restriction.Restriction, op, wantedVersion, strLog), ".ctor");

@@ -21,9 +21,6 @@ namespace torneTec.SessionManager.Configuration
     {
         Required,
         Forbidden,
-        /// <remarks>The same value as Required (ExtensionMethods reads it under this name).</remarks>
-        [XmlIgnore()]
-        Obligatory = Required,
     }
 
     [GeneratedCodeAttribute("System.Xml", "4.8.9037.0")]
@@ -36,9 +33,6 @@ namespace torneTec.SessionManager.Configuration
         lt,
         ge,
         le,
-        /// <remarks>The same value as eq: the default when the attribute is missing.</remarks>
-        [XmlIgnore()]
-        Equal = eq,
     }
 
     [GeneratedCodeAttribute("System.Xml", "4.8.9037.0")]

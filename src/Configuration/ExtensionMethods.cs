@@ -145,14 +145,14 @@ namespace torneTec.SessionManager.Configuration
         }
 
         /// <summary>
-        /// Obligatory is met only when the relation named by comparisonOperator holds for value.
+        /// Required is met only when the relation named by comparisonOperator holds for value.
         /// Forbidden is met only when it does not hold. Any other restriction is always met.
-        /// Example: for value gt, Obligatory ge is met, while Forbidden ge is not, because ge
+        /// Example: for value gt, Required ge is met, while Forbidden ge is not, because ge
         /// counts both eq and gt.
         /// </summary>
         internal static bool IsRestrictionSatisfied(this ComparisonOperator value, Restriction restriction, ComparisonOperator comparisonOperator)
         {
-            if (restriction == Restriction.Obligatory)
+            if (restriction == Restriction.Required)
             {
                 if ((comparisonOperator == ComparisonOperator.ne && value == ComparisonOperator.eq) ||
                     (comparisonOperator == ComparisonOperator.eq && value != ComparisonOperator.eq) ||
@@ -167,7 +167,7 @@ namespace torneTec.SessionManager.Configuration
             if (restriction == Restriction.Forbidden)
             {
                 // Under Forbidden, ge fails for anything but lt, and le fails for anything but gt.
-                // This mirrors the ge and le rules used for Obligatory.
+                // This mirrors the ge and le rules used for Required.
                 if ((comparisonOperator == ComparisonOperator.ne && value != ComparisonOperator.eq) ||
                     (comparisonOperator == ComparisonOperator.eq && value == ComparisonOperator.eq) ||
                     (comparisonOperator == ComparisonOperator.gt && value == ComparisonOperator.gt) ||
