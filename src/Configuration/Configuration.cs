@@ -97,7 +97,7 @@ public class Configuration {
         System.IO.StringReader stringReader = null;
         try {
             stringReader = new System.IO.StringReader(input);
-            return (Configuration)SerializerXML.Deserialize(XmlReader.Create((TextReader)stringReader));
+            return (Configuration)SerializerXML.Deserialize(XmlReader.Create(stringReader));
         }
         finally {
             if ((stringReader != null)) {
@@ -345,7 +345,7 @@ public class InstallationConfiguration {
         System.IO.StringReader stringReader = null;
         try {
             stringReader = new System.IO.StringReader(input);
-            return (InstallationConfiguration)SerializerXML.Deserialize(XmlReader.Create((TextReader)stringReader));
+            return (InstallationConfiguration)SerializerXML.Deserialize(XmlReader.Create(stringReader));
         }
         finally {
             if ((stringReader != null)) {
@@ -571,7 +571,7 @@ public class ProductConfigurationInfo {
         System.IO.StringReader stringReader = null;
         try {
             stringReader = new System.IO.StringReader(input);
-            return (ProductConfigurationInfo)SerializerXML.Deserialize(XmlReader.Create((TextReader)stringReader));
+            return (ProductConfigurationInfo)SerializerXML.Deserialize(XmlReader.Create(stringReader));
         }
         finally {
             if ((stringReader != null)) {
@@ -856,7 +856,7 @@ public class ProductConfiguration {
         System.IO.StringReader stringReader = null;
         try {
             stringReader = new System.IO.StringReader(input);
-            return (ProductConfiguration)SerializerXML.Deserialize(XmlReader.Create((TextReader)stringReader));
+            return (ProductConfiguration)SerializerXML.Deserialize(XmlReader.Create(stringReader));
         }
         finally {
             if ((stringReader != null)) {
@@ -1227,7 +1227,7 @@ public class MaintenanceExtensionConfigurationInfo {
         System.IO.StringReader stringReader = null;
         try {
             stringReader = new System.IO.StringReader(input);
-            return (MaintenanceExtensionConfigurationInfo)SerializerXML.Deserialize(XmlReader.Create((TextReader)stringReader));
+            return (MaintenanceExtensionConfigurationInfo)SerializerXML.Deserialize(XmlReader.Create(stringReader));
         }
         finally {
             if ((stringReader != null)) {

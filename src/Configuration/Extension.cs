@@ -71,7 +71,7 @@ namespace torneTec.SessionManager.Configuration
         public Extension(torneTec.SessionManager.InstallationExtensions.Extension wrappedItem)
         {
             ID = wrappedItem.ID;
-            Kind = (ExtensionKind) wrappedItem.Kind;
+            Kind = wrappedItem.Kind;
             DisplayName = wrappedItem.DisplayName;
             FileName = wrappedItem.FileName;
             Description = wrappedItem.Description;

@@ -115,8 +115,7 @@ namespace torneTec.SessionManager.Configuration
             int.TryParse(minorVersion, out int minor);
             int.TryParse(maintenanceVersion, out int maintenance);
             int.TryParse(buildVersion, out int build);
-            var version = new Version(Convert.ToInt32(majorVersion), minor, maintenance, build);
-            return version;
+            return new Version(Convert.ToInt32(majorVersion), minor, maintenance, build);
         }
 
         /// <summary>

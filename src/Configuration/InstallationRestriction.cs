@@ -24,7 +24,7 @@ namespace torneTec.SessionManager.Configuration
 		internal InstallationRestriction(InstallationExtensions.InstallationRestriction wrappedItem)
 		{
 			this.ID = wrappedItem.ID;
-			this.Restriction = (Restriction)wrappedItem.Restriction;
+			this.Restriction = wrappedItem.Restriction;
 			this.DisplayName = wrappedItem.DisplayName;
 		}
 

@@ -359,8 +359,7 @@ namespace torneTec.SessionManager.Configuration
         {
             var deviation = new Deviation();
 
-            var nowUtc = DateTime.UtcNow;
-            deviation.Date = nowUtc;
+            deviation.Date = DateTime.UtcNow;
             deviation.User = Environment.UserName;
 
             if (comparisonBasis.ComputerNameSpecified == true)
@@ -803,8 +802,7 @@ namespace torneTec.SessionManager.Configuration
             {
                 if (_serializer == null)
                 {
-                    var factory = new System.Xml.Serialization.XmlSerializerFactory();
-                    _serializer = factory.CreateSerializer(typeof(InstallationsConfiguration));
+                    _serializer = new System.Xml.Serialization.XmlSerializerFactory().CreateSerializer(typeof(InstallationsConfiguration));
                 }
                 return _serializer;
             }
