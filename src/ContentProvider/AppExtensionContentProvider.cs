@@ -52,11 +52,11 @@ namespace torneTec.SessionManager.ContentProvider
             int major, minor, maintenance, build;
             try
             {
-                string tempVersion = version.Attribute("Major").Value;
+                string tempMajor = version.Attribute("Major").Value;
                 string tempMinor = version.Attribute("Minor").Value;
                 string tempMaintenance = version.Attribute("Maintenance").Value;
                 string tempBuild = version.Attribute("Build").Value;
-                major = int.Parse(tempVersion);
+                major = int.Parse(tempMajor);
                 minor = int.Parse(tempMinor);
                 maintenance = int.Parse(tempMaintenance);
                 build = int.Parse(tempBuild);

@@ -296,20 +296,20 @@ namespace torneTec.SessionManager.ContentProvider
 
                         if (success)
                         {
-                            System.Version version2 = new System.Version(majorNumber, minorNumber);
+                            System.Version installationSetVersion = new System.Version(majorNumber, minorNumber);
 
                             // Thresholds are checked from highest down, so the first match wins.
                             // For example, 7.5 becomes 2012B, 7.3 becomes 2012A, 7.2 becomes
                             // 2011B, and 7.1 stays 2010B.
-                            if (version2.CompareTo(new System.Version(7, 4)) >= 0)
+                            if (installationSetVersion.CompareTo(new System.Version(7, 4)) >= 0)
                             {
                                 version = Version.GreaterEqualRelease2012B;
                             }
-                            else if (version2.CompareTo(new System.Version(7, 3)) >= 0)
+                            else if (installationSetVersion.CompareTo(new System.Version(7, 3)) >= 0)
                             {
                                 version = Version.GreaterEqualRelease2012A;
                             }
-                            else if (version2.CompareTo(new System.Version(7, 2)) >= 0)
+                            else if (installationSetVersion.CompareTo(new System.Version(7, 2)) >= 0)
                             {
                                 version = Version.GreaterEqualRelease2011B;
                             }
