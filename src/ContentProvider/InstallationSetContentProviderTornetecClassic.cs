@@ -136,7 +136,7 @@ namespace torneTec.SessionManager.ContentProvider
             installationSet.User = string.Empty;
             // Placeholder until ProvideInfoByInstallationSetInstance reads the GUID attribute. The
             // pre-2010B path never reads it, so it keeps this value.
-            installationSet.Guid = "00000000-0000-0000-0000-000000000000";
+            installationSet.Guid = Constants.ClassicInstallationSetGuid;
 
             installationSet.Description = setKey.GetValue("Description") as string;
             installationSet.DisplayName = setKey.GetValue("Identifier") as string;

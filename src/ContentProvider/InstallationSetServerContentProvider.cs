@@ -293,17 +293,15 @@ namespace torneTec.SessionManager.ContentProvider
 
             List<InstallationSet> installationSets = new List<InstallationSet>();
 
-            // Registry value name that holds each installation's root path.
-            const string InstallationRootKeyName = "InstallationRoot";
             Dictionary<string, string> installations = new Dictionary<string, string>();
 
-            SessionManagerLogging.WriteInfoLogEntry($"Accessing {32} bit registry: Start.");
+            SessionManagerLogging.WriteInfoLogEntry("Accessing 32 bit registry: Start.");
             // The helper fills the map with registry key name to root path, already applying the
             // root filter. The key name is passed on below as the installation set GUID.
-            LegacyHelperAccess.ReadInstallationSetsFromRegistry("SOFTWARE\\torneTec\\InstallationInformation\\InstallationInstances",
-                InstallationRootKeyName, installationSetRootDirectory,
+            LegacyHelperAccess.ReadInstallationSetsFromRegistry(Constants.InstallationInstancesRootNode,
+                Constants.InstallationRootKeyName, installationSetRootDirectory,
                 installations, Logging.Logger.Instance);
-            SessionManagerLogging.WriteInfoLogEntry($"Accessing {32} bit registry: End.");
+            SessionManagerLogging.WriteInfoLogEntry("Accessing 32 bit registry: End.");
 
             SessionManagerLogging.WriteInfoLogEntry(GetType(), "Creating InstallationSet instances: Start.", nameof(ReadInstallationSetsFromRegistry));
             Dictionary<string, Task<InstallationSet>> tasks = new Dictionary<string, Task<InstallationSet>>();

@@ -33,7 +33,7 @@ namespace torneTec.SessionManager.ServiceProxies
                 // The helper gets its base address, the exact address to host, and the log file
                 // name as three space-separated arguments, so a log name with spaces splits into
                 // extra arguments.
-                process.StartInfo.Arguments = String.Format(@"net.pipe://localhost/ArchiveExtractionService/ {0} {1}", qualifiedName, logFileName);
+                process.StartInfo.Arguments = String.Format(Constants.ArchiveExtractionServiceAddress + " {0} {1}", qualifiedName, logFileName);
                 process.Start();
 
                 // The helper signals a named event called by the full address once it listens;
@@ -65,7 +65,7 @@ namespace torneTec.SessionManager.ServiceProxies
         {
             get
             {
-                return @"net.pipe://localhost/ArchiveExtractionService/" + RandomGenerator.Next();
+                return Constants.ArchiveExtractionServiceAddress + RandomGenerator.Next();
             }
         }
 
