@@ -302,9 +302,9 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 matlabRoot = new DirectoryInfo(matlabRoot).NormalizedFullName();
                 if (
-                    MatlabQuery.GetMatlabInstallationForClassicTornetecInstallation(installationSetRoot, out var mAtlabRoot,
+                    MatlabQuery.GetMatlabInstallationForClassicTornetecInstallation(installationSetRoot, out var classicMatlabRoot,
                         true)
-                    && matlabRoot.PathEquals(mAtlabRoot, StringComparison.OrdinalIgnoreCase))
+                    && matlabRoot.PathEquals(classicMatlabRoot, StringComparison.OrdinalIgnoreCase))
                 {
                     isTornetecIntegrated = true;
                 }
@@ -920,9 +920,9 @@ namespace torneTec.Common.Matlab.Implementation
 
                 // Create XML node
                 var document = new XmlDocument();
-                var xmlNodeMlIntegratieInfo = document.CreateNode(Resources.NodeTypeElement,
+                var xmlNodeMlIntegrationInfo = document.CreateNode(Resources.NodeTypeElement,
                     Resources.NodeMatlabIntegrationInfo, string.Empty);
-                document.AppendChild(xmlNodeMlIntegratieInfo);
+                document.AppendChild(xmlNodeMlIntegrationInfo);
                 document.Save(xmlWriter);
                 xmlWriter.Close();
 
