@@ -511,7 +511,7 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 // create a backup of the current file and create a new empty one
                 BackupSerializationFile();
-                WriteEmptySerializaionFile();
+                WriteEmptySerializationFile();
 
                 if (initialize)
                 {
@@ -549,7 +549,7 @@ namespace torneTec.Common.Matlab.Implementation
         /// Read integration information by XML serialization.
         /// </summary>
         /// <remarks>If file does not exist or cannot be read an empty
-        /// file will be written using <see cref="WriteEmptySerializaionFile"/></remarks>.
+        /// file will be written using <see cref="WriteEmptySerializationFile"/></remarks>.
         [ExcludeFromCodeCoverage] // will not be tested in this UnitTest
         private void ReadMatlabIntegrationXmlFile()
         {
@@ -654,7 +654,7 @@ namespace torneTec.Common.Matlab.Implementation
                 }
                 if (isFileCorrupted)
                 {
-                    WriteEmptySerializaionFile();
+                    WriteEmptySerializationFile();
                 }
             }
             else
@@ -662,7 +662,7 @@ namespace torneTec.Common.Matlab.Implementation
                 // create empty file
                 SessionManagerLogging.WriteInfoLogEntry(GetType(),
                     $"File {SerializationFilePath} does not exist. An empty file will now be created.", nameof(ReadMatlabIntegrationXmlFile));
-                WriteEmptySerializaionFile();
+                WriteEmptySerializationFile();
             }
             SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReadMatlabIntegrationXmlFile));
         }
@@ -884,9 +884,9 @@ namespace torneTec.Common.Matlab.Implementation
         /// Write empty serialization file.
         /// </summary>
         [ExcludeFromCodeCoverage] // will not be tested, StringWriter can be faked.
-        private void WriteEmptySerializaionFile()
+        private void WriteEmptySerializationFile()
         {
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(WriteEmptySerializaionFile));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(WriteEmptySerializationFile));
             XmlWriter xmlWriter = null;
 
             try
@@ -901,7 +901,7 @@ namespace torneTec.Common.Matlab.Implementation
             catch (Exception e)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true,
-                    "Exception will be wrapped and rethrown.", e, nameof(WriteEmptySerializaionFile));
+                    "Exception will be wrapped and rethrown.", e, nameof(WriteEmptySerializationFile));
                 fileErrorCode = MatlabIntegrationErrorCode.NoAccessRights;
                 fileErrorMessage = e.Message;
                 throw new InstallServiceException(Resources.ErrorCreatingEmptySerializationFileException, e);
@@ -938,7 +938,7 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true,
                     "Exception will be wrapped and rethrown.",
-                    e, nameof(WriteEmptySerializaionFile));
+                    e, nameof(WriteEmptySerializationFile));
                 fileErrorCode = MatlabIntegrationErrorCode.UnexpectedFailure;
                 fileErrorMessage = e.Message;
                 throw new InstallServiceException(Resources.ErrorSaveChangesException, e);
@@ -950,7 +950,7 @@ namespace torneTec.Common.Matlab.Implementation
                     xmlWriter.Close();
                 }
             }
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(WriteEmptySerializaionFile));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(WriteEmptySerializationFile));
         }
 
         /// <summary>
@@ -1175,7 +1175,7 @@ namespace torneTec.Common.Matlab.Implementation
                     VerifyInitialized();
                     if (!File.Exists(SerializationFilePath))
                     {
-                        WriteEmptySerializaionFile();
+                        WriteEmptySerializationFile();
                     }
 
                     CheckWritePermission(SerializationFilePath);
