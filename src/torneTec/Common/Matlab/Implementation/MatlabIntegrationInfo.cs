@@ -166,7 +166,7 @@ namespace torneTec.Common.Matlab.Implementation
             try
             {
                 ReadLocalMatlabInstallations();
-                ReaddSpaceInstallations();
+                ReadTornetecInstallations();
             }
             catch (Exception e)
             {
@@ -702,9 +702,9 @@ namespace torneTec.Common.Matlab.Implementation
         /// <summary>
         /// Reads installed torneTec installations.
         /// </summary>
-        protected virtual void ReaddSpaceInstallations()
+        protected virtual void ReadTornetecInstallations()
         {
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(ReaddSpaceInstallations));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(ReadTornetecInstallations));
 
             try
             {
@@ -714,21 +714,21 @@ namespace torneTec.Common.Matlab.Implementation
                 //  get torneTec Installation Sets
                 foreach (var installationSet in InstallationSetServer.Instance.InstallationSets)
                 {
-                    AdddSpaceInstallationSet(installationSet.RootDirectory);
+                    AddTornetecInstallationSet(installationSet.RootDirectory);
                 }
             }
             catch (Exception e)
             {
-                SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, e, nameof(ReaddSpaceInstallations));
+                SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, e, nameof(ReadTornetecInstallations));
             }
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReaddSpaceInstallations));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReadTornetecInstallations));
         }
 
         /// <summary>
         /// Helper method to add a torneTec installation set to the list of available installations.
         /// </summary>
         /// <param name="tornetecInstallationSet">Installation set root.</param>
-        protected void AdddSpaceInstallationSet(string tornetecInstallationSet)
+        protected void AddTornetecInstallationSet(string tornetecInstallationSet)
         {
             installationSets.Add(tornetecInstallationSet);
         }
