@@ -254,11 +254,11 @@ namespace torneTec.Common.Matlab.Implementation
                     this.IsMatlab64BitNative();
                     this.matlabInstallationValid = this.ReadVersionStrings();
                 }
-                catch (InstallServiceException isexc)
+                catch (InstallServiceException exception)
                 {
                     this.matlabInstallationValid = false;
-                    lastErrorMessage = isexc.Message;
-                    SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, string.Format("Value of matlabInstallationValid is now '{0}'", matlabInstallationValid), isexc);
+                    lastErrorMessage = exception.Message;
+                    SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, string.Format("Value of matlabInstallationValid is now '{0}'", matlabInstallationValid), exception);
                 }
             }
             else
