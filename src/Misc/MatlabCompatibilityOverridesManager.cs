@@ -154,16 +154,16 @@ namespace torneTec.SessionManager.Misc
             {
                 if (File.Exists(overridesFileFullPath))
                 {
-                    string xmlServices;
+                    string xmlContent;
 
                     using (StreamReader reader = File.OpenText(overridesFileFullPath))
                     {
-                        xmlServices = reader.ReadToEnd();
+                        xmlContent = reader.ReadToEnd();
                     }
 
                     // Schema validation runs before deserialization so a malformed file never
                     // reaches the serializer.
-                    var xmlValidator = new XMLValidator(xmlServices, Resources.MatlabCompatibilityOverrides);
+                    var xmlValidator = new XMLValidator(xmlContent, Resources.MatlabCompatibilityOverrides);
 
                     if (xmlValidator.HasErrors)
                     {
@@ -215,8 +215,8 @@ namespace torneTec.SessionManager.Misc
                     // a Guid prefix. For example "abc*" becomes "abc", and every installation
                     // whose Guid starts with "abc" matches. An empty TargetInstallation makes
                     // Remove throw, and that exception is caught below.
-                    string invalidatedVersion = matlabCompatibilityOverrides.Content.TargetInstallation.Remove(matlabCompatibilityOverrides.Content.TargetInstallation.Length - 1);
-                    if (installationSet.Guid.StartsWith(invalidatedVersion))
+                    string targetGuidPrefix = matlabCompatibilityOverrides.Content.TargetInstallation.Remove(matlabCompatibilityOverrides.Content.TargetInstallation.Length - 1);
+                    if (installationSet.Guid.StartsWith(targetGuidPrefix))
                     {
                         if (matlabCompatibilityOverrides.Content.SupportedMatlabVersions != null)
                         {
@@ -449,11 +449,11 @@ namespace torneTec.SessionManager.Misc
 
             // Uses the same prefix rule as ApplyOverrides, so one file can target several
             // installations.
-            string invalidatedVersion = matlabCompatibilityOverrides.Content.TargetInstallation.Remove(matlabCompatibilityOverrides.Content.TargetInstallation.Length - 1);
+            string targetGuidPrefix = matlabCompatibilityOverrides.Content.TargetInstallation.Remove(matlabCompatibilityOverrides.Content.TargetInstallation.Length - 1);
             List<InstallationSet> targetInstallationSets = new List<InstallationSet>();
             foreach (InstallationSet installationSet in this.SessionManager.InstallationSets)
             {
-                if (installationSet.Guid.StartsWith(invalidatedVersion))
+                if (installationSet.Guid.StartsWith(targetGuidPrefix))
                 {
                     targetInstallationSets.Add(installationSet);
                 }
