@@ -166,7 +166,7 @@ namespace torneTec.Common.Matlab.Implementation
             try
             {
                 ReadLocalMatlabInstallations();
-                ReaddSpaceInstallations();
+                ReadTornetecInstallations();
             }
             catch (Exception e)
             {
@@ -302,9 +302,9 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 matlabRoot = new DirectoryInfo(matlabRoot).NormalizedFullName();
                 if (
-                    MatlabQuery.GetMatlabInstallationForClassicTornetecInstallation(installationSetRoot, out var mAtlabRoot,
+                    MatlabQuery.GetMatlabInstallationForClassicTornetecInstallation(installationSetRoot, out var classicMatlabRoot,
                         true)
-                    && matlabRoot.PathEquals(mAtlabRoot, StringComparison.OrdinalIgnoreCase))
+                    && matlabRoot.PathEquals(classicMatlabRoot, StringComparison.OrdinalIgnoreCase))
                 {
                     isTornetecIntegrated = true;
                 }
@@ -511,7 +511,7 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 // create a backup of the current file and create a new empty one
                 BackupSerializationFile();
-                WriteEmptySerializaionFile();
+                WriteEmptySerializationFile();
 
                 if (initialize)
                 {
@@ -549,7 +549,7 @@ namespace torneTec.Common.Matlab.Implementation
         /// Read integration information by XML serialization.
         /// </summary>
         /// <remarks>If file does not exist or cannot be read an empty
-        /// file will be written using <see cref="WriteEmptySerializaionFile"/></remarks>.
+        /// file will be written using <see cref="WriteEmptySerializationFile"/></remarks>.
         [ExcludeFromCodeCoverage] // will not be tested in this UnitTest
         private void ReadMatlabIntegrationXmlFile()
         {
@@ -654,7 +654,7 @@ namespace torneTec.Common.Matlab.Implementation
                 }
                 if (isFileCorrupted)
                 {
-                    WriteEmptySerializaionFile();
+                    WriteEmptySerializationFile();
                 }
             }
             else
@@ -662,7 +662,7 @@ namespace torneTec.Common.Matlab.Implementation
                 // create empty file
                 SessionManagerLogging.WriteInfoLogEntry(GetType(),
                     $"File {SerializationFilePath} does not exist. An empty file will now be created.", nameof(ReadMatlabIntegrationXmlFile));
-                WriteEmptySerializaionFile();
+                WriteEmptySerializationFile();
             }
             SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReadMatlabIntegrationXmlFile));
         }
@@ -702,9 +702,9 @@ namespace torneTec.Common.Matlab.Implementation
         /// <summary>
         /// Reads installed torneTec installations.
         /// </summary>
-        protected virtual void ReaddSpaceInstallations()
+        protected virtual void ReadTornetecInstallations()
         {
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(ReaddSpaceInstallations));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(ReadTornetecInstallations));
 
             try
             {
@@ -714,21 +714,21 @@ namespace torneTec.Common.Matlab.Implementation
                 //  get torneTec Installation Sets
                 foreach (var installationSet in InstallationSetServer.Instance.InstallationSets)
                 {
-                    AdddSpaceInstallationSet(installationSet.RootDirectory);
+                    AddTornetecInstallationSet(installationSet.RootDirectory);
                 }
             }
             catch (Exception e)
             {
-                SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, e, nameof(ReaddSpaceInstallations));
+                SessionManagerLogging.WriteExceptionLogEntry(GetType(), true, e, nameof(ReadTornetecInstallations));
             }
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReaddSpaceInstallations));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(ReadTornetecInstallations));
         }
 
         /// <summary>
         /// Helper method to add a torneTec installation set to the list of available installations.
         /// </summary>
         /// <param name="tornetecInstallationSet">Installation set root.</param>
-        protected void AdddSpaceInstallationSet(string tornetecInstallationSet)
+        protected void AddTornetecInstallationSet(string tornetecInstallationSet)
         {
             installationSets.Add(tornetecInstallationSet);
         }
@@ -884,9 +884,9 @@ namespace torneTec.Common.Matlab.Implementation
         /// Write empty serialization file.
         /// </summary>
         [ExcludeFromCodeCoverage] // will not be tested, StringWriter can be faked.
-        private void WriteEmptySerializaionFile()
+        private void WriteEmptySerializationFile()
         {
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(WriteEmptySerializaionFile));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "Start.", nameof(WriteEmptySerializationFile));
             XmlWriter xmlWriter = null;
 
             try
@@ -901,7 +901,7 @@ namespace torneTec.Common.Matlab.Implementation
             catch (Exception e)
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true,
-                    "Exception will be wrapped and rethrown.", e, nameof(WriteEmptySerializaionFile));
+                    "Exception will be wrapped and rethrown.", e, nameof(WriteEmptySerializationFile));
                 fileErrorCode = MatlabIntegrationErrorCode.NoAccessRights;
                 fileErrorMessage = e.Message;
                 throw new InstallServiceException(Resources.ErrorCreatingEmptySerializationFileException, e);
@@ -920,9 +920,9 @@ namespace torneTec.Common.Matlab.Implementation
 
                 // Create XML node
                 var document = new XmlDocument();
-                var xmlNodeMlIntegratieInfo = document.CreateNode(Resources.NodeTypeElement,
+                var xmlNodeMlIntegrationInfo = document.CreateNode(Resources.NodeTypeElement,
                     Resources.NodeMatlabIntegrationInfo, string.Empty);
-                document.AppendChild(xmlNodeMlIntegratieInfo);
+                document.AppendChild(xmlNodeMlIntegrationInfo);
                 document.Save(xmlWriter);
                 xmlWriter.Close();
 
@@ -938,7 +938,7 @@ namespace torneTec.Common.Matlab.Implementation
             {
                 SessionManagerLogging.WriteExceptionLogEntry(GetType(), true,
                     "Exception will be wrapped and rethrown.",
-                    e, nameof(WriteEmptySerializaionFile));
+                    e, nameof(WriteEmptySerializationFile));
                 fileErrorCode = MatlabIntegrationErrorCode.UnexpectedFailure;
                 fileErrorMessage = e.Message;
                 throw new InstallServiceException(Resources.ErrorSaveChangesException, e);
@@ -950,7 +950,7 @@ namespace torneTec.Common.Matlab.Implementation
                     xmlWriter.Close();
                 }
             }
-            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(WriteEmptySerializaionFile));
+            SessionManagerLogging.WriteInfoLogEntry(GetType(), "End.", nameof(WriteEmptySerializationFile));
         }
 
         /// <summary>
@@ -1175,7 +1175,7 @@ namespace torneTec.Common.Matlab.Implementation
                     VerifyInitialized();
                     if (!File.Exists(SerializationFilePath))
                     {
-                        WriteEmptySerializaionFile();
+                        WriteEmptySerializationFile();
                     }
 
                     CheckWritePermission(SerializationFilePath);
