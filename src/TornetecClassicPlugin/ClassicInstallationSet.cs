@@ -158,7 +158,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
             {
                 // Silent run using the response file; the activate switch is followed directly by
                 // the quoted registry key.
-                string commandArgs = string.Format("/s /f1{0} /ngactivate:", Constants.ClassicInstallationManagerIssPath);
+                string commandArgs = string.Format(Constants.ImCommandLineActivate, Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be set to active with the help of the classic installation manager.
                 using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
@@ -180,7 +180,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
             {
                 // Deactivation names no key, so it acts on the active installation rather than on
                 // this set specifically.
-                string commandArgs = string.Format("/s /f1{0} /ngsave", Constants.ClassicInstallationManagerIssPath);
+                string commandArgs = string.Format(Constants.ImCommandLineDeactivate, Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be deactivated with the help of the classic installation manager.
                 using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
@@ -219,7 +219,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
             if (this.ClassicInstallationManagerInstalled)
             {
                 // UNINSTALL the install passed as path in registry format
-                string commandArgs = String.Format("/s /f1{0} /ngremove:", Constants.ClassicInstallationManagerIssPath);
+                string commandArgs = String.Format(Constants.ImCommandLineRemove, Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be removed with the help of the classic installation manager.
                 using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs + this.InstallationSetRegKey);
@@ -242,7 +242,7 @@ namespace torneTec.SessionManager.TornetecClassicPlugin
             if (this.ClassicInstallationManagerInstalled)
             {
                 // Reset, like Deactivate, passes no key and acts on all sets.
-                string commandArgs = string.Format("/s /f1{0} /ngdefault", Constants.ClassicInstallationManagerIssPath);
+                string commandArgs = string.Format(Constants.ImCommandLineDefaultSettings, Constants.ClassicInstallationManagerIssPath);
 
                 // Installations will be reset to the default factory setting with the help of the classic installation manager.
                 using Process process = Process.Start(Constants.ClassicInstallationManagerPath, commandArgs);
