@@ -55,28 +55,28 @@ namespace torneTec.SessionManager.Logging
         /// </summary>
         private static Logger CreateLogger()
         {
-            Logger logItems;
+            Logger logger;
 
             try
             {
                 if (Logger.UseBuiltInLogger)
                 {
-                    logItems = new LogItemServer();
+                    logger = new LogItemServer();
                 }
                 else
                 {
-                    logItems = new NLogLogger();
+                    logger = new NLogLogger();
                 }
             }
             catch (Exception exception)
             {
-                logItems = new LogItemServer();
-                logItems.LogException(true, "An error occurred at method torneTec.SessionManager.Logging.Logger.CreateLogger", exception);
+                logger = new LogItemServer();
+                logger.LogException(true, "An error occurred at method torneTec.SessionManager.Logging.Logger.CreateLogger", exception);
             }
 
-            logItems.LogInfo(string.Format("Method torneTec.SessionManager.Logging.Logger.CreateLogger: Created logger instance of type {0}. (Property UseBuiltInLogger is {1}).", logItems.GetType(), Logger.UseBuiltInLogger));
+            logger.LogInfo(string.Format("Method torneTec.SessionManager.Logging.Logger.CreateLogger: Created logger instance of type {0}. (Property UseBuiltInLogger is {1}).", logger.GetType(), Logger.UseBuiltInLogger));
 
-            return logItems;
+            return logger;
         }
 
         /// <summary>
