@@ -126,8 +126,8 @@ namespace torneTec.SessionManager.Logging
                 StringBuilder resultText = new StringBuilder();
 
                 // Build the AssemblyFileVersion attribute
-                var ExecutingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
-                var assemblyFileversionAttribute = ExecutingAssembly.GetCustomAttribute<AssemblyFileVersionAttribute>();
+                var executingAssembly = System.Reflection.Assembly.GetExecutingAssembly();
+                var assemblyFileVersionAttribute = executingAssembly.GetCustomAttribute<AssemblyFileVersionAttribute>();
 
                 // The main module represents the executable file itself
                 using Process currentProcess = Process.GetCurrentProcess();
@@ -173,12 +173,12 @@ namespace torneTec.SessionManager.Logging
 
                 resultText.Append("\"");
                 resultText.Append("\tAssemblyName=\"");
-                resultText.Append(ExecutingAssembly.FullName);
+                resultText.Append(executingAssembly.FullName);
                 resultText.Append("\"");
                 resultText.Append("\tAssemblyFileVersion=\"");
                 // A missing AssemblyFileVersion attribute throws here, and the catch then returns
                 // the fixed error header.
-                resultText.Append(assemblyFileversionAttribute.Version);
+                resultText.Append(assemblyFileVersionAttribute.Version);
                 resultText.Append("\"");
                 resultText.Append("\t</LogFileInfo>");
 
