@@ -76,10 +76,10 @@ namespace torneTec.SessionManager.SystemDeskPlugin
             string guidActiveServer = (string)rootKey.GetValue(string.Empty);
 
             // go to server
-            string serverkeyname = string.Format("CLSID\\{0}\\LocalServer32", guidActiveServer);
+            string serverKeyName = string.Format("CLSID\\{0}\\LocalServer32", guidActiveServer);
 
             // server key
-            using RegistryKey serverKey = Registry.ClassesRoot.OpenSubKey(serverkeyname);
+            using RegistryKey serverKey = Registry.ClassesRoot.OpenSubKey(serverKeyName);
 
             // if there is no key
             if (serverKey == null)
