@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using System.IO;
 
 namespace torneTec.SessionManager.Configuration
 {
